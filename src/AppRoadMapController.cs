@@ -1,0 +1,379 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using System.Collections;
+using UnityEngine.UI;
+using InControl;
+
+public class AppRoadMapController : MonoBehaviour {
+
+	public bool testScene;
+
+    private string _jsonName = "levels_manifest";
+
+    public AppRoadMapModel model;
+    private JSONObject _jsonManifest;
+
+    private float _imageWidth;
+    private int _questCount = 0;
+    private int _levelCount;
+    private int _challengeCount;
+
+    private void Awake()
+    {
+        model.fadeFX.gameObject.SetActive(true);
+        MusicController.instance.PlayMusic("StartMenu");
+        SceneManager.LoadScene("InGameLoadingScreen", LoadSceneMode.Additive);
+    }
+
+    IEnumerator Start()
+    {
+        yield return StartCoroutine(InstantiateGameObjectAsync("quests-bundle", _jsonName));
+    }
+
+    protected IEnumerator InstantiateGameObjectAsync(string assetBundleName, string assetName)
+    {
+        MapMarkerView firstButton = null;
+
+        var request = AssetBundles.AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(TextAsset));
+        if (request == null)
+            yield break;
+        yield return StartCoroutine(request);
+
+        TextAsset jsonText = (TextAsset) request.GetAsset<TextAsset>();
+        _jsonManifest = new JSONObject(jsonText.text, -2, false, false);
+        string[] hqendings = new string[_jsonManifest[_questCount]["finalEndingHQ"].Count];
+        for (int i = 0; i < hqendings.Length; i++)
+        {
+            hqendings[i] = _jsonManifest[_questCount]["finalEndingHQ"][i].str;
+        }
+
+        GameSettings.LoadAndSetLevels(1, _jsonManifest[_questCount]["levelsInfo"].Count, _jsonManifest[_questCount]["levelsInfo"][0]["challenges"].Count, _jsonManifest[_questCount]["finalEndingScene"].str, hqendings);
+
+        if (PersistenceController.instance)
+        {
+            PersistenceController.instance.LoadGameSettings();
+        }
+
+        if (GameSettings.gotoFirstLevelImmediatly && !testScene)
+        {
+            GameSettings.isTreinament = true;
+            SetLevel(firstButton, 0, 0);
+            yield break;
+        }
+        GameSettings.isTreinament = false;
+
+        request = AssetBundles.AssetBundleManager.LoadAssetAsync(assetBundleName, _jsonManifest[_questCount]["backgroundMap"].str, typeof(Texture2D));
+        if (request == null)
+            yield break;
+        yield return StartCoroutine(request);
+
+
+        Texture2D prefab = request.GetAsset<Texture2D>();
+        if(prefab != null)
+            ((Image) model.background).sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
+
+
+
+        float levelWidth = 0;
+        int lastLevel = 0;
+
+        for (int l = 0; l < _jsonManifest[_questCount]["levelsInfo"].Count; l++)
+        {
+            Image mapModule = model.mapModulePrefab1;
+			RectTransform g1 = ((Image) Instantiate(mapModule)).GetComponent<RectTransform>();
+
+            if (model.content.transform.childCount > 0)
+            {
+                var transf = model.content.transform.GetChild(model.content.transform.childCount - 1);
+                RectTransform last = transf.GetComponent<RectTransform>();
+
+                var pos = last.anchoredPosition;
+                pos.y = g1.anchoredPosition.y;
+                pos.x = last.anchoredPosition.x + last.rect.width;
+
+                levelWidth = last.rect.width;
+                _imageWidth = last.rect.width;
+
+                g1.anchoredPosition = pos;
+
+                var size = model.content.GetComponent<RectTransform>().rect;
+                model.content.GetComponent<RectTransform>().sizeDelta = new Vector2(size.width + _imageWidth, size.height);
+            }
+
+            g1.transform.SetParent(model.content.transform, false);
+            Transform currentLevel = g1.transform;
+
+            request = AssetBundles.AssetBundleManager.LoadAssetAsync(assetBundleName, _jsonManifest[_questCount]["levelsInfo"][l]["levelIcon"].str, typeof(Texture2D));
+            if (request == null)
+                yield break;
+            yield return StartCoroutine(request);
+
+            prefab = request.GetAsset<Texture2D>();
+            if (prefab != null)
+                ((Image)currentLevel.FindChild("Icon").GetComponent<Image>()).sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
+
+            SetInfoButtonListener(currentLevel.FindChild("LevelInfo").GetComponent<Button>(), l);
+
+            int chCount = 0;
+            int chID = 0;
+            foreach (Transform t in currentLevel)
+            {
+                if (t.GetComponent<MapMarkerView>() != null)
+                {
+                    if (firstButton == null)
+                        firstButton = t.gameObject.GetComponent<MapMarkerView>();
+
+                    SetButtonListener(t.gameObject.GetComponent<Button>(), l);
+
+                    if (GameSettings.activateChallenges[_questCount, l, chCount] == 2)
+                        lastLevel = l;
+
+                    if (GameSettings.activateChallenges[_questCount, l, chCount] > 0)
+                        chID = chCount + 1;
+
+                    chCount++;
+                }
+
+            }
+
+            currentLevel.FindChild("LevelName").GetComponent<Text>().text = LocalizationController.instance.Localize(_jsonManifest[_questCount]["levelsInfo"][l]["levelName"].str);
+            currentLevel.FindChild("ChallengePosition").GetComponent<Text>().text = (chID) + " / " + (_jsonManifest[_questCount]["levelsInfo"][l]["challenges"].Count);
+        }
+
+        if (GameSettings.lastPlayedLevel != -1)
+        {
+            lastLevel = GameSettings.currentLevel;
+        }
+
+        model.scroll.enabled = true;
+        model.scroll.Awake();
+        model.scroll.onPageChanged = UpdateLevelInfo;
+        model.scroll.ChangePage(lastLevel);                                      
+
+        
+        model.fadeFX.FadeOut();
+
+
+        SceneManager.UnloadScene("InGameLoadingScreen");
+
+		CheckTutorialToShow ();
+
+        PlayerStatusScreen.UpdatePlayerInfo();          //update player status
+
+        if (GameSettings.stamina <= 20)
+        {
+            AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_low_stamina_title"), LocalizationController.instance.Localize("startmenu_low_stamina_description"));
+        }
+        else if (GameSettings.currentLevel > 1 && GameSettings.lastPlayedLevel != -1 && GameSettings.currentChallenge == 1 && GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.lastPlayedLevel, GameSettings.lastPlayedChallenge] == 1 && GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.currentLevel, GameSettings.currentChallenge] == 2)
+        {
+            RatingScreen.CallRating(this);
+        }
+
+        OnConfigFacebookButton();
+    }
+
+    private void CheckTutorialToShow()
+    {
+		if (GameSettings.lastPlayedChallenge == 0 && GameSettings.activateChallenges [0, 0, GameSettings.lastPlayedChallenge] == 1
+			&& GameSettings.activateChallenges [0, 0, GameSettings.lastPlayedChallenge + 1] == 2) {
+			TutorialController.instance.ShowTutorial (5);
+		}
+		if (GameSettings.lastPlayedChallenge == 1 && GameSettings.activateChallenges [0, 1, GameSettings.lastPlayedChallenge] == 1
+			&& GameSettings.activateChallenges [0, 1, GameSettings.lastPlayedChallenge + 1] == 2) {
+			TutorialController.instance.ShowTutorial (9);
+		}
+	}
+
+    public void UpdateLevelInfo(int lvl)
+    {
+        string strTemp = _jsonManifest[_questCount]["levelsInfo"][lvl]["levelSubtitle"].str;
+        strTemp = LocalizationController.instance.Localize(strTemp);
+
+        strTemp = strTemp.Split('|')[0];
+
+        model.levelText.text = strTemp;
+    }
+
+    void SetInfoButtonListener(Button tempT, int lvl)
+    {
+        tempT.onClick.AddListener(() =>
+        {
+            JSONObject lvlInfo = _jsonManifest[_questCount]["levelsInfo"][lvl];
+            AlertScreen.Alert(this, LocalizationController.instance.Localize(lvlInfo["levelName"].str),
+									LocalizationController.instance.Localize(lvlInfo["levelInfo"].str));
+        });
+    }
+
+
+    void SetButtonListener(Button tempT, int lvl)
+    {
+        MapMarkerView btn = tempT.GetComponent<MapMarkerView>();
+        int tempI = int.Parse(tempT.gameObject.name.Substring(9)) - 1;
+
+		if (GameSettings.activateChallenges[_questCount, lvl, tempI] == 1)
+            {
+                btn.isLocked = false;
+                btn.isChecked = true;
+            }
+            else if (GameSettings.activateChallenges[_questCount, lvl, tempI] == 3)    //status 3 = should unlock!
+            {                                 
+                StartCoroutine(btn.UnlockChallenge());
+				GameSettings.activateChallenges[_questCount, lvl, tempI] = 2;
+                PersistenceController.instance.SaveGameSettings();
+            }
+            else if (GameSettings.activateChallenges[_questCount, lvl, tempI] == 2)
+            {
+                btn.isLocked = false;
+            }
+        
+
+        tempT.onClick.AddListener(() =>
+        {
+            SetLevel(btn, lvl, tempI);
+        });
+    }
+
+    public void SetLevel(MapMarkerView btn, int lvl, int tempI)
+    {
+        if (btn == null ||  !btn.isLocked)
+        {
+            if (btn != null)
+				btn.isSelected = true;
+			
+            GameSettings.currentLevel = lvl;
+            GameSettings.currentChallenge = tempI;
+            JSONObject tempLevelInfo = _jsonManifest[_questCount]["levelsInfo"][lvl];
+            JSONObject tempChallengeInfo = tempLevelInfo["challenges"][tempI];
+
+            GameSettings.sceneAsset = tempLevelInfo["mainSceneAsset"].str;
+            string[] tempHQAsset = new string[tempLevelInfo["hqSceneAsset"].Count];
+            for (int i = 0; i < tempHQAsset.Length; i++)
+            {
+                tempHQAsset[i] = tempLevelInfo["hqSceneAsset"][i].str;
+            }
+            GameSettings.hqAsset = tempHQAsset;
+            GameSettings.missionTitle = tempChallengeInfo.HasField("missionTitle") ? tempChallengeInfo["missionTitle"].str : "et_name";    
+            GameSettings.missionPic = tempChallengeInfo.HasField("missionPicture") ? tempChallengeInfo["missionPicture"].str : null;    
+            GameSettings.missionDescription = tempChallengeInfo["missionDescriptionID"].str;    
+            GameSettings.gameTimer = (int)tempChallengeInfo["gameTimer"].i;
+            GameSettings.difficultInitialRange = tempChallengeInfo["minDistanceOfBasket"].f;
+            GameSettings.difficultFinalRange = tempChallengeInfo["maxDistanceOfBasket"].f;
+			GameSettings.haveOpponent = tempChallengeInfo["haveOpponent"].b;
+			GameSettings.opponentBallID = (int) tempChallengeInfo["opponentBallID"].i;
+			GameSettings.opponentThrowHability = tempChallengeInfo["opponentThrowHability"].f;
+			GameSettings.opponentDelay = tempChallengeInfo["opponentDelay"].f;
+			GameSettings.opponentImage = tempChallengeInfo.HasField ("opponentImage") ? tempChallengeInfo ["opponentImage"].str : null;
+
+            GameSettings.initialPoints = (int) tempChallengeInfo["initialPoints"].i;
+            GameSettings.initialOpponentPoints = (int)tempChallengeInfo["initialOpponentPoints"].i;
+            GameSettings.initialBallBenefit = tempChallengeInfo.HasField("initialBallBenefit") ? tempChallengeInfo["initialBallBenefit"].f : 0;
+
+            GameSettings.objectiveWinOpponent = tempChallengeInfo["objectiveWinOpponent"].b;
+            GameSettings.objectivePoints = (int)tempChallengeInfo["objectivePoints"].i;
+			GameSettings.objectiveSequence = (int) tempChallengeInfo["objectiveSequence"].i;
+            GameSettings.objectivePowerUps = (int)tempChallengeInfo["objectivePowerUps"].i;
+            GameSettings.objectiveDifference = tempChallengeInfo.HasField("objectiveDifference") ? (int)tempChallengeInfo["objectiveDifference"].i : 0;
+
+			GameSettings.rewardBallID = (int) tempChallengeInfo["rewardBallID"].i;
+			GameSettings.rewardPowerupID = (int) tempChallengeInfo["rewardPowerupID"].i;              
+
+			OnClickPlay();
+			MusicController.instance.PlaySound("Ok", false);
+        }
+		else {
+			MusicController.instance.PlaySound("Back", false);
+			btn.ShakeChallenge();
+		}
+    }
+
+    public void OnClickPlay()
+    {
+        GameSettings.lastPlayedChallenge = GameSettings.currentChallenge;
+
+        model.fadeFX.FadeIn(() =>
+        {
+            int challengeToShowHQ = -1;
+            JSONObject ltempHQShow = _jsonManifest[_questCount]["levelsInfo"][GameSettings.currentLevel]["hqShowInChallenge"];
+            if (GameSettings.currentChallenge < ltempHQShow.Count)
+            {
+                challengeToShowHQ = (int)ltempHQShow[GameSettings.currentChallenge].i;
+                GameSettings.pageCount = challengeToShowHQ;
+            }
+            
+            if (!GameSettings.isTreinament && GameSettings.currentChallenge == challengeToShowHQ)
+                UnityEngine.SceneManagement.SceneManager.LoadScene("HQStory", LoadSceneMode.Single);
+            else
+                UnityEngine.SceneManagement.SceneManager.LoadScene("CoreLoopGame", LoadSceneMode.Single);
+
+            GameSettings.lastPlayedLevel = GameSettings.currentLevel;
+
+            PlayerStatusScreen.instance.ClearPlayerStatus();
+        });
+    }
+
+    public void OnClickBackToMenu()
+    {
+        MusicController.instance.PlaySound("Back", false);
+
+		model.fadeFX.FadeIn(() =>
+		{
+	        PlayerStatusScreen.instance.ClearPlayerStatus();
+
+	        UnityEngine.SceneManagement.SceneManager.LoadScene("StartMenuScreen", LoadSceneMode.Single);
+		});
+    }
+
+    public void OnClickStore()
+    {   
+        MusicController.instance.PlaySound("Ok", false);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("EquipAndShopScreen", LoadSceneMode.Additive);
+    }
+
+	public void OnClickFacebookConnect() {
+		if (!model.facebook.IsLoggedIn ()) {
+			MusicController.instance.PlaySound("Ok", false);
+			model.facebook.FBLogin((val) => {
+				if(val && !GameSettings.haveEarnedByLoginOnFacebook) {
+					GameSettings.haveEarnedByLoginOnFacebook = true;
+					GameSettings.currency += 200;
+					PlayerStatusScreen.UpdatePlayerInfo();
+					PersistenceController.instance.SaveGameSettings();
+				}
+				OnConfigFacebookButton();
+			});	
+		}
+		else {
+			MusicController.instance.PlaySound("Back", false);
+			model.facebook.FBLogout();
+			OnConfigFacebookButton();
+		}	
+	}
+
+    private void OnConfigFacebookButton()
+    {
+        if (!model.facebook.IsLoggedIn())
+        {
+            if (!GameSettings.haveEarnedByLoginOnFacebook)
+            {
+                ((Image)model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>()).sprite = model.facebook_first_connect;
+            }
+            else {
+                ((Image)model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>()).sprite = model.facebook_disconnected;
+                if(model.facebookConnectButton.GetComponentInChildren<Text>() != null)
+                {
+                    Destroy(model.facebookConnectButton.GetComponentInChildren<Text>().gameObject);
+                    model.facebookConnectButton.GetComponent<RectTransform>().sizeDelta = new Vector2(70, 70);
+                }
+            }
+        }
+        else
+        {
+            ((Image)model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>()).sprite = model.facebook_connected;
+            if (model.facebookConnectButton.GetComponentInChildren<Text>() != null)
+            {
+                Destroy(model.facebookConnectButton.GetComponentInChildren<Text>().gameObject);
+                model.facebookConnectButton.GetComponent<RectTransform>().sizeDelta = new Vector2(70, 70);
+            }
+        }
+    }
+}

@@ -1,0 +1,250 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.UI;
+using LitJson;
+using System.Reflection;
+
+public class PowerUpsController : MonoBehaviour {
+
+	public PowerUpsModel model;
+	JsonData[] _powerUps;
+	bool _usingTimerPowerUp = false;
+	object[] _originalPUValues;
+	int[] _PUCalls;
+
+	void Start() {
+		_powerUps = PersistenceController.instance.LoadMetaData("metaDataLBVA_PowerUps");
+		_originalPUValues = new object[]{-999,-999,-999,-999,-999,-999,-999,-999,-999,-999,-999,-999,-999,-999,-999,-999,-999};
+		_PUCalls = new int[17];
+	}
+
+
+
+	/******************************************************
+	 * 
+	 * 		FUNÇÕES GERAIS 
+	 * 
+	******************************************************/
+	public void OnClickPowerUp(Button button) {
+		if( PauseController.isPaused )
+			return;
+		
+		if(!model.input.isActiveAndEnabled)
+			return;
+
+		int buttonID = int.Parse(button.name.Substring(11))-1;
+		int powerUp = GameSettings.selectedPowerUps[buttonID];
+		string powerUpTarget = string.Empty;
+		try{
+			powerUpTarget = _powerUps[powerUp]["powerUpTarget"].ToString();
+		} catch (Exception error){}
+		string powerUpfunction = _powerUps[powerUp]["target"].ToString() + powerUpTarget;
+		GameSettings.usedPowerups++;
+		if (model.GetType().GetField(powerUpfunction) != null) {
+			CallPowerUp(powerUp, powerUpfunction, button);
+		} else {
+			Debug.LogError ("Função ou Alvo não encontrado");
+		}
+	}
+	public void CallPowerUp(int pwID, string target, Button button) {
+		JsonData info = _powerUps [pwID];
+		Type thisType = model.GetType();
+		FieldInfo fInfo = thisType.GetField(target);
+		object targetObject = fInfo.GetValue (model); 
+		float effectTime = float.Parse(info["effectTime"].ToString());
+
+		GameSettings.buyedPowerUps [pwID]--;
+		button.interactable = false;
+		button.transform.FindChild("RemainingPU").GetComponent<Text>().text = GameSettings.buyedPowerUps[pwID].ToString();
+		button.transform.FindChild ("Time").GetComponent<TimeWatchAnimationView> ().StartTime (effectTime, GameSettings.buyedPowerUps[pwID]);
+		int buttonID = int.Parse(button.name.Substring(11))-1;
+		int powerUp = GameSettings.selectedPowerUps[buttonID];
+		_PUCalls [powerUp]++;
+		MusicController.instance.PlaySound ("PowerUpUse", false);
+		switch (info["iconName"].ToString ()) {
+		case "perfect":
+		case "focus":
+			StartCoroutine (PUChangeAimVariance(info, targetObject, effectTime, powerUp));
+			break;
+		case "route_correction":
+			StartCoroutine (PURouteCorrection(info, targetObject, effectTime, powerUp));
+			break;
+		case "bigger_rim":
+			StartCoroutine (PUScaleRim(info,targetObject,effectTime, powerUp));
+			model.selfBallController.isUsingPowerup = true;
+			break;
+		case "curryup":
+			StartCoroutine (PUThrowExtraBalls(info,targetObject,effectTime, powerUp));
+			model.selfBallController.isUsingPowerup = true;
+			break;
+		case "multiples_balls":
+			StartCoroutine (PUThrowMultipleBalls(info,targetObject,effectTime, powerUp));
+			model.selfBallController.isUsingPowerup = true;
+			break;
+		case "3points":
+			StartCoroutine (PUChangePointValue(info,targetObject,effectTime, powerUp));
+			model.selfBallController.isUsingPowerup = true;
+			break;
+		case "x2":
+		case "x3":
+			StartCoroutine (PUChangeMultiplierValue(info,targetObject,effectTime, powerUp));
+			break;
+		case "stamina_x1":
+		case "stamina_x2":
+		case "stamina_x3":
+			StartCoroutine (PUChangeStaminaValue(info,targetObject,effectTime, powerUp));
+			break;
+		case "slow_motion":
+		case "freeze":
+			StartCoroutine (PUChangeSpeedAnimation(info,targetObject,effectTime, powerUp));
+			break;
+		}
+		Debug.Log ("chamando efeito " + info["iconName"].ToString ());
+	}
+
+	/******************************************************
+	 * 
+	 * 		FUNÇÕES ESPECIFICAS 
+	 * 
+	******************************************************/
+	IEnumerator PUChangeStaminaValue(JsonData info, object targetPlayer, float effectTime, int buttonID){
+		BallController ball = (BallController) targetPlayer;
+		ball.stamina += float.Parse(info["value"].ToString());
+		GameHUDController.instance.UpdateStaminaBar();
+		MusicController.instance.PlaySound ("PowerUp_stamina", false);
+		_PUCalls [buttonID]--;
+		yield return null;
+	}
+	IEnumerator PUChangeAimVariance(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+		BallController ball = (BallController) targetPlayer;
+
+		// Se não houver nenhum PU original antes, salva o original
+		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
+			_originalPUValues[buttonID] = ball.model.forceXMultiplier;
+		}
+		float originalValue = (float)_originalPUValues [buttonID];
+
+		ball.model.forceXMultiplier = float.Parse(info["value"].ToString());
+		yield return new WaitForSeconds (effectTime);
+		_PUCalls [buttonID]--;
+		if (_PUCalls [buttonID] == 0) {
+			ball.model.forceXMultiplier = originalValue;
+			_originalPUValues [buttonID] = -999;
+		}
+	}
+	IEnumerator PURouteCorrection(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+		BallController ball = (BallController) targetPlayer;
+		ball.Throw (new object[]{new Vector2(0,0), new Vector2(0,1)});
+		_PUCalls [buttonID]--;
+		yield return null;
+	}
+	IEnumerator PUScaleRim(JsonData info, object target, float effectTime, int buttonID) {
+		GameObject cesta = (GameObject)target;
+
+		//Mando ele aumentar a cesta
+		float escala = float.Parse (info ["value"].ToString ());
+
+		// Se não houver nenhum PU original antes, salva o original
+		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
+			_originalPUValues [buttonID] = cesta.transform.localScale;
+		}
+		Vector3 escalaOriginal = (Vector3) _originalPUValues [buttonID];
+
+		iTween.ScaleTo(cesta, iTween.Hash("time",0.5f,"scale", new Vector3(escala,escala,escala),"isLocal",true));
+		MusicController.instance.PlaySound ("PowerUp_" + info["iconName"].ToString(), false);
+
+		yield return new WaitForSeconds (effectTime);
+		_PUCalls [buttonID]--;
+		if (_PUCalls [buttonID] == 0) {
+			iTween.ScaleTo(cesta, iTween.Hash("time",0.5f,"scale", escalaOriginal,"isLocal",true));
+			MusicController.instance.PlaySound ("PowerUp_" + info["iconName"].ToString()+"2", false);
+			_originalPUValues [buttonID] = -999;
+		}
+	}
+	IEnumerator PUChangePointValue(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+		BallController ball = (BallController) targetPlayer;
+
+		// Se não houver nenhum PU original antes, salva o original
+		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
+			_originalPUValues [buttonID] = ball.model.pointValue;
+		}
+		int initialValue = (int)_originalPUValues [buttonID];
+
+		ball.model.pointValue = int.Parse(info["value"].ToString()) * _PUCalls [buttonID];
+		while (ball.restarting == false) {
+			yield return null;
+		}
+		ball.model.pointValue = initialValue;
+		_PUCalls [buttonID]--;
+		_originalPUValues [buttonID] = -999;
+	}
+	IEnumerator PUChangeMultiplierValue(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+		BallController ball = (BallController) targetPlayer;
+		ball.StartComboFX (int.Parse (info ["value"].ToString ()));
+		_PUCalls [buttonID]--;
+		yield return null;
+	}
+	IEnumerator PUChangeSpeedAnimation(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+		BallController ball = (BallController) targetPlayer;
+
+		// Se não houver nenhum PU original antes, salva o original
+		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
+			_originalPUValues [buttonID] = new Vector2(ball.model.charAnimSpeed, ball.model.gravity);
+		}
+		float initialSpeed = ((Vector2)_originalPUValues [buttonID])[0];
+		float initialBallSpeed = ((Vector2)_originalPUValues [buttonID])[1];
+
+		float ans = float.Parse (info ["value"].ToString ());
+		ball.model.charAnimSpeed = ans;
+		ball.SetGravity(-ans);
+
+		MusicController.instance.PlaySound ("PowerUp_" + info["iconName"].ToString(), false);
+
+		yield return new WaitForSeconds (effectTime);
+		_PUCalls [buttonID]--;
+		if (_PUCalls [buttonID] == 0) {
+			ball.model.charAnimSpeed = initialSpeed;
+			ball.SetGravity(initialBallSpeed);
+			_originalPUValues [buttonID] = -999;
+		}
+	}
+	IEnumerator PUThrowMultipleBalls(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+		BallController ball = (BallController) targetPlayer;
+		int qtde = int.Parse(info["value"].ToString());
+		GameObject[] balls = new GameObject[qtde];
+
+		float delayTime = 0.1f;
+		if(ball.model.extraBasketBalls.Count > 0){
+			delayTime += ball.model.extraBasketBalls[ball.model.extraBasketBalls.Count-1].delayTime;
+		}
+		for (int i = 0; i < qtde; i++) {
+			balls [i] = Instantiate (ball.model.basketBallView) as GameObject;
+			balls [i].AddComponent<ProjectileBasketBall> ();
+			StartCoroutine (balls [i].GetComponent<ProjectileBasketBall> ().Throw (ball, new object[]{new Vector2 (0, 0), new Vector2 (0, 1)}, delayTime, false));
+			delayTime += 0.1f;
+			ball.model.extraBasketBalls.Add(balls[i].GetComponent<ProjectileBasketBall> ());
+		}
+		_PUCalls [buttonID]--;
+		yield return null;
+	}
+	IEnumerator PUThrowExtraBalls(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+		BallController ball = (BallController) targetPlayer;
+		int qtde = int.Parse(info["value"].ToString());
+		GameObject[] balls = new GameObject[qtde];
+		Vector3 position = Camera.main.transform.position;
+		position.x = 0;
+		position.y = 5;
+		float delayTime = 0.2f;
+		for (int i = 0; i < qtde; i++) {
+			balls [i] = Instantiate (ball.model.basketBallView, position, ball.model.basketBallView.transform.rotation) as GameObject;
+			balls [i].AddComponent<ProjectileBasketBall> ();
+			StartCoroutine (balls [i].GetComponent<ProjectileBasketBall> ().Throw (ball, new object[]{new Vector2 (0, 0), new Vector2 (0, 1)}, delayTime, true));
+			delayTime += 0.1f;
+			ball.model.extraBasketBalls.Add(balls[i].GetComponent<ProjectileBasketBall> ());
+		}
+		_PUCalls [buttonID]--;
+		yield return null;
+	}
+}
