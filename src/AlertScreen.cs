@@ -10,6 +10,12 @@ public class AlertScreen
     public const int ALERT_OK = 0;
     public const int ALERT_YN = 1;
 
+    public static class AlertType
+    {
+        public const int OK = ALERT_OK;
+        public const int OPTIONS = ALERT_YN;
+    }
+
     public static void Alert(MonoBehaviour caller, string title, string message, int modalType = ALERT_OK, System.Action cbok = null, System.Action cby = null, System.Action cbn = null)
     {
         caller.StartCoroutine(AlertCoroutine(title,

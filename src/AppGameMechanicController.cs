@@ -397,7 +397,7 @@ public class AppGameMechanicController : MonoBehaviour
             onTimerFinish = CheckIfIsGameOver;
         }
 
-        _gameTimerCoroutine = StartCoroutine(model.gameHUD.StartTimerCountdown(OnTimerCountdownFinish, onTimerFinish));
+        _gameTimerCoroutine = StartCoroutine(model.gameHUD.StartTimerCountdown(() => OnTimerCountdownFinish(), onTimerFinish));
         
     }
 
@@ -422,7 +422,7 @@ public class AppGameMechanicController : MonoBehaviour
             if (GameSettings.objectiveWinOpponent && model.gameHUD.model.playerPoints == model.gameHUD.model.opponentPoints && GameSettings.objectiveDifference == 0 && GameSettings.objectivePoints == 0 && GameSettings.objectiveSequence == 0)
             {
                 model.gameHUD.model.initialTimer = model.gameHUD.model.extendedTime;
-                _gameTimerCoroutine = StartCoroutine(model.gameHUD.StartTimerCountdown(OnTimerCountdownFinish, null, true));
+                _gameTimerCoroutine = StartCoroutine(model.gameHUD.StartTimerCountdown(() => OnTimerCountdownFinish(), null, true));
                 _gameIsOver = false;
                 yield break;
             }

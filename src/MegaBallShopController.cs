@@ -47,7 +47,7 @@ public class MegaBallShopController : MonoBehaviour
             Destroy(child.gameObject);
         }
 
-        _balls = PersistenceController.instance.LoadMetaData("metaDataBRISATRA_Balls");
+        _balls = PersistenceController.instance.LoadMetaData("metaDataLBVA_Balls");
 
         List<BallStoreModuleView> modules = new List<BallStoreModuleView>();
         for (int i = 0; i < _balls.Length; i++)

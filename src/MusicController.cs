@@ -34,10 +34,10 @@ public class MusicController : MonoBehaviour{
 
 			// Saved volumes are applied only when the key exists; otherwise the inspector values
 			// stay.
-			if(PlayerPrefs.HasKey("metaDataBRISATRA_AudioConfig"))
+			if(PlayerPrefs.HasKey("metaDataLBVA_AudioConfig"))
 			{
-				float musicVolume = PlayerPrefs.GetFloat("metaDataBRISATRA_AudioConfig");
-				float audioVolume = PlayerPrefs.GetFloat("metaDataBRISATRA_AudioConfig");
+				float musicVolume = PlayerPrefs.GetFloat("metaDataLBVA_AudioConfig");
+				float audioVolume = PlayerPrefs.GetFloat("metaDataLBVA_AudioConfig");
 
 				OnChangeMusicVolume(musicVolume);
 				OnChangeAudioVolume(audioVolume);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Named objects set in the Inspector: sounds, music and effects.
+/// </summary>
+[System.Serializable]
+public class ObjectDictionary : UnityDictionary<Object>
+{
+}
