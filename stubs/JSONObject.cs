@@ -121,11 +121,23 @@ public class JSONObject
         return sb.ToString();
     }
 
+    static void Quote(StringBuilder sb, string text)
+    {
+        sb.Append('"');
+        foreach (char c in text)
+        {
+            if (c == '"' || c == '\\') sb.Append('\\').Append(c);
+            else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
+            else sb.Append(c);
+        }
+        sb.Append('"');
+    }
+
     void Write(StringBuilder sb)
     {
         switch (type)
         {
-            case Type.STRING: sb.Append(JsonMapper.ToJson(str)); break;
+            case Type.STRING: Quote(sb, str); break;
             case Type.NUMBER: sb.Append(n.ToString("R", CultureInfo.InvariantCulture)); break;
             case Type.BOOL: sb.Append(b ? "true" : "false"); break;
             case Type.ARRAY:
@@ -142,7 +154,8 @@ public class JSONObject
                 for (int k = 0; k < list.Count; k++)
                 {
                     if (k > 0) sb.Append(',');
-                    sb.Append(JsonMapper.ToJson(keys[k])).Append(':');
+                    Quote(sb, keys[k]);
+                    sb.Append(':');
                     list[k].Write(sb);
                 }
                 sb.Append('}');
