@@ -50,7 +50,7 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>The DontDestroyOnLoad services that the logo and Application scenes leave, with the sheets stored.</summary>
-    protected void Boot(string language = "en")
+    protected void Boot(string language = "en", bool storeSheets = true)
     {
         Engine.scenes["Boot"] = () =>
         {
@@ -63,8 +63,9 @@ public abstract class GameTest : IDisposable
         StopLogo();
         LocalizationController.instance.StartCoroutine(LocalizationController.instance.LoadFromAssetBundle());
         LocalizationController.instance.language = language;
-        foreach (var sheet in new[] { ("Settings", GameSettings.META_SETTINGS), ("Bolas", GameSettings.META_BALLS), ("PowerUps", GameSettings.META_POWERUPS), ("Promocoes", GameSettings.META_PROMO), ("LeaderboardPrices", GameSettings.META_RANKING_PRICES) })
-            PlayerPrefs.SetString(sheet.Item2, Scenes.DefaultSheet(sheet.Item1));
+        if (storeSheets)
+            foreach (var sheet in new[] { ("Settings", GameSettings.META_SETTINGS), ("Bolas", GameSettings.META_BALLS), ("PowerUps", GameSettings.META_POWERUPS), ("Promocoes", GameSettings.META_PROMO), ("LeaderboardPrices", GameSettings.META_RANKING_PRICES) })
+                PlayerPrefs.SetString(sheet.Item2, Scenes.DefaultSheet(sheet.Item1));
     }
 
     static void StopLogo()
