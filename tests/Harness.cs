@@ -42,6 +42,7 @@ public abstract class GameTest : IDisposable
         Scenes.Register(Scenes.SheetsFolder);
         Engine.scenes["AlertScreen"] = () => Dialog("BotaoOk", "BotaoNao", "BotaoSim");
         Engine.scenes["RateScreen"] = () => Dialog("Botao1", "Botao2", "Botao3");
+        MenuScenes.Register();
     }
 
     public void Dispose()
@@ -57,6 +58,7 @@ public abstract class GameTest : IDisposable
             Scenes.BuildLogo();
             new GameObject("PersistenceController").AddComponent<PersistenceController>().model = new PersistenceModel();
             Scenes.Canvas("BootCanvas");
+            MenuScenes.Tutorials();
         };
         Engine.LoadNow("Boot");
         Engine.Step();
