@@ -43,6 +43,7 @@ public abstract class GameTest : IDisposable
         Engine.scenes["AlertScreen"] = () => Dialog("BotaoOk", "BotaoNao", "BotaoSim");
         Engine.scenes["RateScreen"] = () => Dialog("Botao1", "Botao2", "Botao3");
         MenuScenes.Register();
+        MatchScene.Register();
     }
 
     public void Dispose()
