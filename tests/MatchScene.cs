@@ -9,6 +9,43 @@ public static class MatchScene
     {
         Engine.scenes["CoreLoopGame"] = Build;
         Engine.scenes["PauseScreen"] = Pause;
+        Engine.scenes["GameOverScreen"] = GameOver;
+    }
+
+    static GameObject Figure(string name, Transform parent, out Text text)
+    {
+        GameObject go = Scenes.Child(name, parent);
+        text = Scenes.Add<Text>("Value", go.transform);
+        return go;
+    }
+
+    static void GameOver()
+    {
+        Canvas canvas = Scenes.Canvas("GameOverCanvas");
+        var services = new GameObject("GameOverServices");
+        var screen = canvas.gameObject.AddComponent<GameOverScreen>();
+        screen.gps = services.AddComponent<GooglePlayServiceController>();
+        screen.heyZ = services.AddComponent<HeyZapController>();
+        screen.facebook = services.AddComponent<FacebookController>();
+        screen.painel = Scenes.Child("Painel", canvas.transform);
+        screen.painel.SetActive(false);
+        screen.feedbackImg = Scenes.Add<Image>("FeedbackImage", screen.painel.transform);
+        screen.feedbackImg.rectTransform.sizeDelta = new Vector2(600, 100);
+        screen.feedback = Scenes.Add<Text>("Feedback", screen.painel.transform);
+        screen.reward = Scenes.Add<Image>("Reward", screen.painel.transform).gameObject;
+        Scenes.Add<Text>("Title", Scenes.Child("PremiumTitle", screen.reward.transform).transform);
+        screen.advice = Scenes.Add<Text>("Advice", screen.painel.transform);
+        screen.throwsCountGO = Figure("Throws", screen.painel.transform, out screen.throwsCount);
+        screen.hitThrowsCountGO = Figure("HitThrows", screen.painel.transform, out screen.hitThrowsCount);
+        screen.pointsCountGO = Figure("Points", screen.painel.transform, out screen.pointsCount);
+        screen.maxCombosCountGO = Figure("MaxCombos", screen.painel.transform, out screen.maxCombosCount);
+        screen.statisticsTxt = Scenes.Add<Text>("Statistics", screen.painel.transform);
+        screen.backgroundGroup = Scenes.Child("BackgroundGroup", screen.painel.transform);
+        screen.backgroundPrize = Scenes.Child("BackgroundPrize", screen.painel.transform);
+        screen.coinsImage = Scenes.Add<Image>("CoinsImage", screen.painel.transform);
+        screen.coinsEarned = Scenes.Add<Text>("CoinsEarned", screen.painel.transform);
+        screen.imageVictory = Scenes.Add<Image>("Victory", screen.painel.transform);
+        screen.imageDefeat = Scenes.Add<Image>("Defeat", screen.painel.transform);
     }
 
     static GameObject Node(string name, Vector3 position, Transform parent = null)
