@@ -141,7 +141,7 @@ public class PromoShopController : MonoBehaviour {
 	public void OnClickBuy(PromoModuleView info) {
 		bool warning = false;
 		for (int i = 0; i < info.itemsType.Length; i++) {
-			if (GameSettings.buyedBalls.Contains (info.itemsID [i])) {
+			if (GameSettings.buyedBalls.Contains (info.itemsID [i]) && info.itemsType [i] == "Bolas") {
 				warning = true;
 			}
 		}

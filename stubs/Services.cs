@@ -163,12 +163,16 @@ namespace UnityEngine.Purchasing
         /// <summary>The product ids whose purchase was asked, in order.</summary>
         public static readonly List<string> purchasesAsked = new List<string>();
 
-        static UnityPurchasing() { Engine.resetting += purchasesAsked.Clear; }
+        /// <summary>The engine's part: the store that the last initialization gave.</summary>
+        public static IStoreController store { get; private set; }
+
+        static UnityPurchasing() { Engine.resetting += () => { purchasesAsked.Clear(); store = null; }; }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var store = new LocalStore(listener, builder);
-            listener.OnInitialized(store, store);
+            var local = new LocalStore(listener, builder);
+            store = local;
+            listener.OnInitialized(local, local);
         }
     }
 }

@@ -44,6 +44,7 @@ public abstract class GameTest : IDisposable
         Engine.scenes["RateScreen"] = () => Dialog("Botao1", "Botao2", "Botao3");
         MenuScenes.Register();
         MatchScene.Register();
+        ShopScene.Register();
     }
 
     public void Dispose()
