@@ -36,6 +36,11 @@ namespace UnityEngine
         /// <summary>The engine's part: clears every object, scene, time, input and stand-in state.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear();
             coroutines.Clear();
             destroyQueue.Clear();

@@ -45,6 +45,7 @@ public abstract class GameTest : IDisposable
         MenuScenes.Register();
         MatchScene.Register();
         ShopScene.Register();
+        ScreenScenes.Register();
     }
 
     public void Dispose()
