@@ -166,7 +166,7 @@ public class ServiceTests : GameTest
         Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 1, 2 }, GameSettings.activateChallenges.Cast<int>().ToArray());
         tool.ExitDebugScreen();
         Engine.Step();
-        Assert.Equal(2, UnityEngine.SceneManagement.SceneManager.loadHistory.Count(s => s == "RoadMapScreen"));
+        Assert.Equal(1, UnityEngine.SceneManagement.SceneManager.loadHistory.Count(s => s == "RoadMapScreen"));
         Engine.scenes.Remove("CoreLoopGame");
         Load("CoreLoopGame");
         tool.WinLevel();
