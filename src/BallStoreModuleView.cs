@@ -68,6 +68,7 @@ public class BallStoreModuleView : MonoBehaviour
 			GameSettings.currentBall = ballID;
 			_CURRENT_EQUIPPED.CheckIfIsEquipped();
 			CheckIfIsEquipped();
+			equipFunction(this);
 		});
 	}
 

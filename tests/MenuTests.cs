@@ -90,6 +90,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void TheMapShowsTheTutorialAfterTheFirstChallenge()
+    {
+        GameSettings.lastPlayedChallenge = 0;
+        Map(new[] { 1, 2, 0, 0, 0, 0, 0, 0 });
+        Assert.True(TutorialController.instance.gameObject.activeSelf);
+        Assert.Equal("You unlocked the next challenge!", TutorialController.instance.views[2].textField.text);
+    }
+
+    [Fact]
     public void AFirstStartPlaysTheTrainingAtOnce()
     {
         Boot();

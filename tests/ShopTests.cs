@@ -46,6 +46,7 @@ public class ShopTests : GameTest
         Assert.False(GameSettings.haveBuyedSomething);
         modules[1].equip.onClick.Invoke();
         Assert.Equal(0, GameSettings.currentBall);
+        Assert.Equal("EquipMegaBallInStore", UnityEngine.Analytics.Analytics.events.Last().Key);
     }
 
     [Fact]
