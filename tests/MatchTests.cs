@@ -157,6 +157,8 @@ public class MatchTests : GameTest
         Vector3 ball = Player.model.basketBallView.transform.position;
         Assert.InRange(ball.x, spawn.x - 3, spawn.x + 3);
         Assert.InRange(ball.z, spawn.z - 4, spawn.z + 4);
+        float distance = (ball.z - spawn.z) / 4;
+        Assert.Equal(distance < -0.5f ? 3 : distance < 0 ? 2 : 1, GameSettings.diffCoinsMultiplier);
         for (int i = 0; i < 3; i++) ThrowAndScore(Player);
         Assert.True(Hud.playerStatus.transform.Find("Combo").gameObject.activeSelf);
         Assert.Equal(4, GameSettings.maxComboSequence);

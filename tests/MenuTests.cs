@@ -142,7 +142,9 @@ public class MenuTests : GameTest
     [Fact]
     public void J6_LevelInfoShowsNameAndInfo()
     {
-        var map = Map(new[] { 2, 0, 0, 0, 0, 0, 0, 0 });
+        var map = Map(new[] { 1, 1, 1, 1, 2, 0, 0, 0 });
+        Assert.Equal(1, map.model.scroll.page);
+        Assert.Equal("The grand final", map.model.levelText.text);
         map.model.content.transform.GetChild(1).Find("LevelInfo").GetComponent<Button>().onClick.Invoke();
         Engine.Step(2);
         Assert.Equal("City Gym", DialogTitle());
