@@ -121,7 +121,6 @@ namespace UnityEngine
             GUI.labels.Clear();
             foreach (Behaviour b in Behaviours())
                 if (b.started && b.isActiveAndEnabled) Invoke(b, "OnGUI", null, false);
-            Input.EndFrame();
             EndOfFrame();
         }
 

@@ -65,8 +65,6 @@ namespace UnityEngine
             mousePosition = Vector3.zero;
         }
 
-        internal static void EndFrame() { }
-
         /// <summary>The engine's part: the pointer goes down at a position in the next frame.</summary>
         public static void Press(Vector2 position)
         {
