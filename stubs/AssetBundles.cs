@@ -1,4 +1,5 @@
-// Replaces the AssetBundles manager: text assets are read from <folder>/<bundle>/<name>.json; the art
+// Replaces the AssetBundles manager: text assets are read from <folder>/<bundle>/<name>.json, each load
+// done from the next frame on; the art
 // (textures, materials, prefabs) is missing here, so each is a blank placeholder named as asked.
 using System;
 using System.Collections;
@@ -31,8 +32,9 @@ namespace AssetBundles
     public class AssetBundleLoadAssetOperation : AssetBundleLoadOperation
     {
         readonly UnityEngine.Object _asset;
+        readonly int _frame = Engine.frame;
         internal AssetBundleLoadAssetOperation(UnityEngine.Object asset) { _asset = asset; }
-        public override bool IsDone() { return true; }
+        public override bool IsDone() { return Engine.frame > _frame; }
         public T GetAsset<T>() where T : UnityEngine.Object { return _asset as T; }
     }
 

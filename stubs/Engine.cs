@@ -70,7 +70,8 @@ namespace UnityEngine
         /// <summary>The engine's part: loads a scene at once, as the end of a frame would.</summary>
         public static void LoadNow(string name, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            LoadScene(name, mode);
+            loadQueue.Add(new KeyValuePair<string, LoadSceneMode>(name, mode));
+            EndOfFrame();
         }
 
         /// <summary>The engine's part: runs frames.</summary>

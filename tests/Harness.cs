@@ -67,6 +67,7 @@ public abstract class GameTest : IDisposable
         Engine.Step();
         StopLogo();
         LocalizationController.instance.StartCoroutine(LocalizationController.instance.LoadFromAssetBundle());
+        Engine.Step();
         LocalizationController.instance.language = language;
         if (storeSheets)
             foreach (var sheet in new[] { ("Settings", GameSettings.META_SETTINGS), ("Bolas", GameSettings.META_BALLS), ("PowerUps", GameSettings.META_POWERUPS), ("Promocoes", GameSettings.META_PROMO), ("LeaderboardPrices", GameSettings.META_RANKING_PRICES) })

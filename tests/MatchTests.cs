@@ -20,17 +20,17 @@ public class MatchTests : GameTest
         statuses[level * 4 + challenge] = 2;
         before?.Invoke();
         SaveProgress(statuses);
-        Load("RoadMapScreen", frames: 3);
+        Load("RoadMapScreen", frames: 12);
         TutorialController.instance.ignoreTutorial = true;
         Find<AppRoadMapController>().model.content.transform.GetChild(level).Find("Challenge" + (challenge + 1)).GetComponent<Button>().onClick.Invoke();
         Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame" || ActiveScene == "HQStory", 200));
         if (ActiveScene == "HQStory")
         {
-            Engine.Step();
+            Engine.Step(6);
             Find<AppHQStoryController>().OnClickPlay();
             Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame", 200));
         }
-        Engine.Step(3);
+        Engine.Step(80);
         game = Find<AppGameMechanicController>();
     }
 
@@ -90,7 +90,7 @@ public class MatchTests : GameTest
     public void TrainingGoesStraightToTheCountdown()
     {
         Boot();
-        Load("RoadMapScreen");
+        Load("RoadMapScreen", frames: 12);
         TutorialController.instance.ignoreTutorial = true;
         Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame", 200));
         game = Find<AppGameMechanicController>();

@@ -56,7 +56,7 @@ public class MenuTests : GameTest
         Boot();
         GameSettings.stamina = stamina;
         SaveProgress(statuses);
-        Load("RoadMapScreen", frames: 3);
+        Load("RoadMapScreen", frames: 12);
         return Find<AppRoadMapController>();
     }
 
@@ -71,6 +71,7 @@ public class MenuTests : GameTest
         var map = Map(new[] { 1, 1, 3, 0, 0, 0, 0, 0 });
         Transform content = map.model.content.transform;
         Assert.Equal(2, content.childCount);
+        Assert.False(Loaded("InGameLoadingScreen"));
         Assert.Equal("Neighborhood Court", content.GetChild(0).Find("LevelName").GetComponent<Text>().text);
         Assert.Equal("City Gym", content.GetChild(1).Find("LevelName").GetComponent<Text>().text);
         Assert.Equal("3 / 4", content.GetChild(0).Find("ChallengePosition").GetComponent<Text>().text);
@@ -102,7 +103,7 @@ public class MenuTests : GameTest
     public void AFirstStartPlaysTheTrainingAtOnce()
     {
         Boot();
-        Load("RoadMapScreen");
+        Load("RoadMapScreen", frames: 12);
         Assert.Equal(0, Find<AppRoadMapController>().model.content.transform.childCount);
         Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame", 200));
         Assert.True(GameSettings.isTreinament);
@@ -187,7 +188,7 @@ public class MenuTests : GameTest
         Boot();
         GameSettings.hqAsset = new[] { "Level1Magazine_01", "Level1Magazine_02" };
         GameSettings.pageCount = 1;
-        Load("HQStory");
+        Load("HQStory", frames: 6);
         var story = Find<AppHQStoryController>();
         Assert.Equal("Level1Magazine_02", story.container.GetChild(0).name);
         story.OnMovePage(new Vector2(0, 0.05f));
@@ -202,7 +203,7 @@ public class MenuTests : GameTest
         Boot();
         GameSettings.LoadAndSetLevels(1, 2, 4, "FinalScene", new[] { "FinalMagazine_01", "FinalMagazine_02" });
         GameSettings.showingLevelFinal = true;
-        Load("HQStory");
+        Load("HQStory", frames: 6);
         Assert.Equal("FinalMagazine_01", Find<AppHQStoryController>().container.GetChild(0).name);
         Assert.Equal("Endgame", Find<MusicController>().musicsSource.clip.name);
         Find<AppHQStoryController>().OnClickPlay();

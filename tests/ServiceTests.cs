@@ -144,6 +144,8 @@ public class ServiceTests : GameTest
         Engine.Step(2);
         Assert.Equal("Use essa ativação na Tela de Mapa", DialogText());
         tool.WinLevel();
+        Engine.Step(2);
+        Assert.Equal("Use essa ativação na Tela de Jogo", DialogText());
         tool.ShowConsole();
         Assert.True(tool.console.show);
         tool.ShowFramerate();
@@ -159,7 +161,7 @@ public class ServiceTests : GameTest
         Assert.Equal((1, 1), (HZVideoAd.shown, HZIncentivizedAd.shown));
 
         SaveProgress(new[] { 2, 0, 0, 0, 0, 0, 0, 0 });
-        Load("RoadMapScreen", frames: 3);
+        Load("RoadMapScreen", frames: 12);
         tool.ShowDebugScreen();
         Assert.Equal(0f, Time.timeScale);
         tool.AddLevel(2);

@@ -10,7 +10,7 @@ public class ShopTests : GameTest
     {
         Boot();
         GameSettings.currency = coins;
-        Load("EquipAndShopScreen", frames: 3);
+        Load("EquipAndShopScreen", frames: 40);
     }
 
     [Fact]
@@ -80,7 +80,11 @@ public class ShopTests : GameTest
         Assert.Equal("fire_pack", modules[2].title.text);
         modules[2].buyWithMoney.onClick.Invoke();
         Assert.DoesNotContain(1, GameSettings.buyedBalls);
+        Transform[] lists = { Find<MegaBallShopController>().content.transform, Find<PowerUpShopController>().content.transform };
+        Vector2[] firstCards = lists.Select(l => ((RectTransform)l.GetChild(0)).anchoredPosition).ToArray();
         modules[3].buyWithCoins.onClick.Invoke();
+        Engine.Step(40);
+        Assert.Equal(firstCards, lists.Select(l => ((RectTransform)l.GetChild(0)).anchoredPosition).ToArray());
         Assert.Contains(2, GameSettings.buyedBalls);
         Assert.Equal(2, GameSettings.buyedPowerUps[0]);
         Assert.Equal(2, GameSettings.buyedPowerUps[12]);
