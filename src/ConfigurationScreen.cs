@@ -79,6 +79,7 @@ public class ConfigurationScreen : MonoBehaviour
     public void ToggleNotification(){
         MusicController.instance.PlaySound("Ok");
         OneSignal.SetSubscription(notificationSlider.value == 1.0f ? true : false);
+        PushNotificationController.pushIsActive = notificationSlider.value == 1.0f;
     }
 
     public void ToggleFacebookConnection()

@@ -22,6 +22,7 @@ public static class ScreenScenes
         config.musicSlider = Scenes.Add<Slider>("Music", config.configurationScreen.transform);
         config.audioSlider = Scenes.Add<Slider>("Audio", config.configurationScreen.transform);
         config.notificationSlider = Scenes.Add<Slider>("Notification", config.configurationScreen.transform);
+        config.notificationSlider.onValueChanged.AddListener(v => config.ToggleNotification());
         config.languageDropdown = Scenes.Add<Dropdown>("Language", config.configurationScreen.transform);
         config.languageDropdown.onValueChanged.AddListener(v => config.ToggleLanguages());
         var title = Scenes.Add<LocalizationText>("Title", config.configurationScreen.transform);

@@ -9,8 +9,11 @@ public class ScreenTests : GameTest
     public void J27_Configuration()
     {
         Boot("pt-BR");
+        Load("StartMenuScreen");
         Load("ConfigurationScreen", UnityEngine.SceneManagement.LoadSceneMode.Additive);
         var config = Find<ConfigurationScreen>();
+        Assert.Equal(1f, config.notificationSlider.value);
+        config.notificationSlider.value = 0;
         Assert.Equal(0, config.languageDropdown.value);
         Assert.Equal("Energia", Find<LocalizationText>().text);
         config.languageDropdown.value = 1;
@@ -28,6 +31,9 @@ public class ScreenTests : GameTest
         Engine.Step();
         Assert.False(Loaded("ConfigurationScreen"));
         Assert.Equal(0.6f, PlayerPrefs.GetFloat(GameSettings.META_AUDIOCONFIG));
+        Load("ConfigurationScreen", UnityEngine.SceneManagement.LoadSceneMode.Additive);
+        Assert.Equal(0f, Find<ConfigurationScreen>().notificationSlider.value);
+        Assert.False(OneSignal.subscribed);
     }
 
     [Fact]
