@@ -1,5 +1,6 @@
 // The start: plays the engine's part for the first scenes and runs the game from its logo to the
-// start menu, then prints what the game holds. A second run finds the game saved by the first.
+// start menu, then prints what the game holds. A second run finds the sheets, the start date and the
+// reminder flags that the first stored.
 using System.Globalization;
 using System.Linq;
 using System.Reflection;

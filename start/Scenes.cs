@@ -1,5 +1,6 @@
-// The engine's part for the first scenes: what the logo scene, "Application" and "StartMenuScreen"
-// hold, as their scene files would, with the helpers that build UI objects.
+// The engine's part for the first scenes: what the logo scene, "Application", "StartMenuScreen" and
+// the alert and rating scenes they open hold, as their scene files would, with the helpers that build
+// UI objects.
 using System;
 using System.IO;
 using System.Linq;
@@ -25,6 +26,18 @@ public static class Scenes
         Engine.scenes[Logo] = BuildLogo;
         Engine.scenes["Application"] = () => BuildApplication(sheetsFolder);
         Engine.scenes["StartMenuScreen"] = BuildStartMenu;
+        Engine.scenes["AlertScreen"] = () => BuildDialog("BotaoOk", "BotaoNao", "BotaoSim");
+        Engine.scenes["RateScreen"] = () => BuildDialog("Botao1", "Botao2", "Botao3");
+    }
+
+    /// <summary>What the alert and rating scenes hold: a title, a text and three buttons.</summary>
+    public static void BuildDialog(string a, string b, string c)
+    {
+        Canvas canvas = Canvas();
+        Transform pannel = Child("AlertPannel", canvas.transform).transform;
+        Add<Text>("Titulo", Child("TituloRoxo", Child("BackgroundBox", pannel).transform).transform);
+        Add<Text>("Aviso", pannel);
+        foreach (string name in new[] { a, b, c }) Add<Button>(name, pannel);
     }
 
     public static T Add<T>(string name, Transform parent = null) where T : Component

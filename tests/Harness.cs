@@ -40,8 +40,6 @@ public abstract class GameTest : IDisposable
         Application.version = "1.0.0";
         UnityEngine.Random.InitState(7);
         Scenes.Register(Scenes.SheetsFolder);
-        Engine.scenes["AlertScreen"] = () => Dialog("BotaoOk", "BotaoNao", "BotaoSim");
-        Engine.scenes["RateScreen"] = () => Dialog("Botao1", "Botao2", "Botao3");
         MenuScenes.Register();
         MatchScene.Register();
         ShopScene.Register();
@@ -107,15 +105,6 @@ public abstract class GameTest : IDisposable
     {
         DialogPannel(scene).Find(button).GetComponent<Button>().onClick.Invoke();
         Engine.Step();
-    }
-
-    static void Dialog(string a, string b, string c)
-    {
-        Canvas canvas = Scenes.Canvas();
-        Transform pannel = Scenes.Child("AlertPannel", canvas.transform).transform;
-        Scenes.Add<Text>("Titulo", Scenes.Child("TituloRoxo", Scenes.Child("BackgroundBox", pannel).transform).transform);
-        Scenes.Add<Text>("Aviso", pannel);
-        foreach (string name in new[] { a, b, c }) Scenes.Add<Button>(name, pannel);
     }
 
     /// <summary>A saved game as the persistence controller writes it, with these challenge statuses.</summary>

@@ -33,6 +33,10 @@ public class MenuTests : GameTest
         Assert.False(menu.model.gameModePannel.activeSelf);
         menu.OnClickExit();
         Engine.Step(2);
+        ClickDialog("BotaoNao");
+        Assert.False(Loaded("AlertScreen") || Application.quitRequested);
+        menu.OnClickExit();
+        Engine.Step(2);
         ClickDialog("BotaoSim");
         Assert.True(Application.quitRequested);
         menu.OnClickFreeMode();

@@ -75,11 +75,13 @@ public class StartTests : GameTest
     [Fact]
     public void AnOlderAppShowsTheUpdateAlertWhoseOkOpensTheStore()
     {
-        RunApplication(ServedSheets("Settings", "[{\"versao\":1,\"minVersao\":\"1.0.1\"}]"));
+        Application.version = "2.0.5";
+        RunApplication(ServedSheets("Settings", "[{\"versao\":1,\"minVersao\":\"2.1.0\"}]"));
+        Assert.Equal(LocalizationController.instance.Localize("update_app_title"), DialogTitle());
         Assert.Equal("A new version is in the store.", DialogText());
         ClickDialog("BotaoOk");
         Assert.Contains("market://details?id=com.alvilix.theblurbarbosa", Application.openedURLs);
-        Assert.NotEqual("StartMenuScreen", ActiveScene);
+        Assert.Equal("Application", ActiveScene);
     }
 
     [Fact]
