@@ -7,13 +7,14 @@ namespace Heyzap
     public static class HeyzapAds
     {
         public const int FLAG_NO_OPTIONS = 0;
-        public static bool started { get; private set; }
+        /// <summary>How many back presses the game handed to the ads.</summary>
+        public static int backPresses { get; private set; }
 
-        static HeyzapAds() { Engine.resetting += () => started = false; }
+        static HeyzapAds() { Engine.resetting += () => backPresses = 0; }
 
-        public static void Start(string publisherId, int options) { started = true; }
+        public static void Start(string publisherId, int options) { }
 
-        public static bool OnBackPressed() { return false; }
+        public static bool OnBackPressed() { backPresses++; return false; }
     }
 
     public static class HZIncentivizedAd

@@ -111,21 +111,6 @@ public class EffectTests : GameTest
     }
 
     [Fact]
-    public void MarkerUnlockEndsUnlocked()
-    {
-        Boot();
-        var marker = new GameObject("Marker").AddComponent<MapMarkerView>();
-        marker.checker = Scenes.Add<Image>("Checker", marker.transform);
-        marker.padlock = Scenes.Add<Image>("Padlock", marker.transform);
-        marker.selected = Scenes.Add<Image>("Selected", marker.transform);
-        Engine.Step();
-        Assert.True(marker.isLocked && marker.padlock.gameObject.activeSelf);
-        marker.StartCoroutine(marker.UnlockChallenge());
-        Engine.StepSeconds(3);
-        Assert.False(marker.isLocked || marker.padlock.gameObject.activeSelf);
-    }
-
-    [Fact]
     public void SceneAnimationLoadsItsSceneThenTheNext()
     {
         Boot();

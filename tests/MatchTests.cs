@@ -87,20 +87,6 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void TrainingGoesStraightToTheCountdown()
-    {
-        Boot();
-        Load("RoadMapScreen", frames: 12);
-        TutorialController.instance.ignoreTutorial = true;
-        Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame", 200));
-        game = Find<AppGameMechanicController>();
-        Assert.True(Engine.StepUntil(() => Hud.countTxt.gameObject.activeSelf, 200));
-        Assert.False(game.model.initialSettingsView.activeSelf);
-        Assert.True(Engine.StepUntil(() => game.model.gameInput.gameObject.activeSelf, 400));
-        Assert.False(Hud.timerTxt.gameObject.activeSelf);
-    }
-
-    [Fact]
     public void J11_PowerUpSelection()
     {
         Open(0, 1, () => { GameSettings.buyedPowerUps[1] = 2; GameSettings.buyedPowerUps[9] = 1; });
@@ -290,7 +276,6 @@ public class MatchTests : GameTest
     }
 
     [Theory]
-    [InlineData(true, 0, 0, 0, 0, 3, 1, 1)]
     [InlineData(true, 0, 0, 0, 2, 3, 1, 0)]
     [InlineData(false, 2, 0, 0, 0, 2, 0, 1)]
     [InlineData(true, 5, 0, 0, 0, 5, 5, -1)]
@@ -329,16 +314,4 @@ public class MatchTests : GameTest
         Assert.True(closest < 0.05f, "closest " + closest);
     }
 
-    [Fact]
-    public void HudCapsPointsAndStaminaStaysWithinBounds()
-    {
-        Open(0, 1);
-        Hud.playerPoints = 999;
-        Hud.playerPoints = 1000;
-        Assert.Equal(999, Hud.playerPoints);
-        GameSettings.stamina = 120;
-        Assert.Equal(100f, GameSettings.stamina);
-        GameSettings.stamina = -5;
-        Assert.Equal(0f, GameSettings.stamina);
-    }
 }

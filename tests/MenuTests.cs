@@ -39,6 +39,12 @@ public class MenuTests : GameTest
         Engine.Step(2);
         ClickDialog("BotaoSim");
         Assert.True(Application.quitRequested);
+        menu.model.facebook.FBLogin(null);
+        menu.OnLogoutFacebook();
+        Assert.False(menu.model.facebook.IsLoggedIn());
+        Assert.False(Social.localUser.authenticated);
+        menu.OnLoginGooglePlay();
+        Assert.True(Social.localUser.authenticated);
         menu.OnClickFreeMode();
         Assert.True(Engine.StepUntil(() => ActiveScene == "RoadMapScreen", 200));
         Assert.True(GameSettings.isTreinament);
@@ -112,6 +118,12 @@ public class MenuTests : GameTest
         Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame", 200));
         Assert.True(GameSettings.isTreinament);
         Assert.Equal(2, GameSettings.activateChallenges.Length / 4);
+        TutorialController.instance.ignoreTutorial = true;
+        var game = Find<AppGameMechanicController>();
+        Assert.True(Engine.StepUntil(() => game.model.gameHUD.model.countTxt.gameObject.activeSelf, 200));
+        Assert.False(game.model.initialSettingsView.activeSelf);
+        Assert.True(Engine.StepUntil(() => game.model.gameInput.gameObject.activeSelf, 400));
+        Assert.False(game.model.gameHUD.model.timerTxt.gameObject.activeSelf);
     }
 
     [Fact]

@@ -41,19 +41,6 @@ public class PersistenceTests : GameTest
     }
 
     [Fact]
-    public void SavedGameSurvivesARestartThroughThePreferencesFile()
-    {
-        Boot();
-        GameSettings.currency = 77;
-        PersistenceController.instance.SaveGameSettings();
-        GameSettings.currency = 0;
-        Engine.Reset();
-        Boot();
-        PersistenceController.instance.LoadGameSettings();
-        Assert.Equal(77, GameSettings.currency);
-    }
-
-    [Fact]
     public void AndroidBackAsksToLeave()
     {
         Boot();

@@ -130,15 +130,17 @@ public class ScreenTests : GameTest
     {
         Boot();
         var tutorial = TutorialController.instance;
+        tutorial.model[5].messageImage = new Sprite { name = "example" };
         tutorial.ShowTutorial(5, true);
         Assert.True(tutorial.gameObject.activeSelf);
-        Assert.Equal("tutorial_5", tutorial.model[5].messageID);
+        Assert.True(tutorial.views[2].exampleImage.sprite == tutorial.model[5].messageImage && tutorial.views[2].exampleImage.gameObject.activeSelf);
         Assert.True(tutorial.views[2].gameObject.activeSelf && !tutorial.views[1].gameObject.activeSelf);
         Assert.Equal("You unlocked the next challenge!", tutorial.views[2].textField.text);
         Assert.Equal(0f, Time.timeScale);
         tutorial.OnClickContinue();
         Engine.StepSeconds(0.2f);
         Assert.True(tutorial.views[0].gameObject.activeSelf && !tutorial.views[2].gameObject.activeSelf);
+        Assert.False(tutorial.views[0].exampleImage.gameObject.activeSelf);
         Assert.Equal(0f, Time.timeScale);
         tutorial.OnClickContinue();
         Engine.StepSeconds(0.2f);

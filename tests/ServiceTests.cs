@@ -55,7 +55,7 @@ public class ServiceTests : GameTest
         Assert.Equal(1, HZInterstitialAd.shown);
         Input.ReleaseKey(KeyCode.Escape);
         Engine.Step();
-        Assert.True(HeyzapAds.started);
+        Assert.Equal(1, HeyzapAds.backPresses);
     }
 
     [Fact]
@@ -67,7 +67,7 @@ public class ServiceTests : GameTest
         bool? signedIn = null;
         gps.GPSSignIn(s => signedIn = s);
         Assert.True(signedIn);
-        Assert.Equal(Social.PlayerName, Social.localUser.userName);
+        Assert.Contains("Welcome " + Social.localUser.userName, Debug.logs);
         int recorded = 0;
         gps.GPSRecordScore(120, () => recorded++);
         gps.GPSRecordScore(90, () => recorded++);
@@ -83,10 +83,13 @@ public class ServiceTests : GameTest
         gps.GPSIncrementalAchievement();
         Assert.Equal(100, PlayGamesPlatform.Instance.progress["ACHIEVEMENT_PLAYED_ID_PLACEHOLDER"]);
         Assert.Equal(10, PlayGamesPlatform.Instance.progress["ACHIEVEMENT_BALLS_ID_PLACEHOLDER"]);
-        gps.GPSShowLeaderboard();
         gps.GPSShowAchievements();
+        Assert.Equal("Social: achievements UI", Debug.logs.Last());
         gps.GPSSignOut();
         Assert.False(Social.localUser.authenticated);
+        gps.GPSShowLeaderboard();
+        Assert.True(Social.localUser.authenticated);
+        Assert.Equal("Google Play Games: leaderboard UI LEADERBOARD_ID_PLACEHOLDER Weekly", Debug.logs.Last());
     }
 
     [Fact]
