@@ -54,7 +54,7 @@ namespace UnityEngine
     }
 
     public enum RenderTextureFormat { Default = 7 }
-    public enum RenderTextureReadWrite { Default = 0, Linear = 1, sRGB = 2 }
+    public enum RenderTextureReadWrite { Linear = 1 }
 
     public class RenderTexture : Texture
     {
@@ -77,12 +77,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture == null ? "" : texture.name };
+            return new Sprite { texture = texture, name = texture == null ? "" : texture.name };
         }
     }
 
@@ -95,7 +93,6 @@ namespace UnityEngine
         public Material copiedFrom;
 
         public Material() { }
-        public Material(Material source) { CopyPropertiesFromMaterial(source); }
 
         public void CopyPropertiesFromMaterial(Material source)
         {
@@ -113,15 +110,13 @@ namespace UnityEngine
 
     public static class DynamicGI
     {
-        public static int updates;
-        public static void UpdateEnvironment() { updates++; }
+        public static void UpdateEnvironment() { }
     }
 
     public class Renderer : Component
     {
         public bool enabled = true;
         public Material material;
-        public Material sharedMaterial { get { return material; } set { material = value; } }
     }
 
     public class MeshRenderer : Renderer { }
@@ -160,9 +155,8 @@ namespace UnityEngine
     {
         public struct Burst
         {
-            public float time;
-            public short minCount, maxCount;
-            public Burst(float _time, short _minCount, short _maxCount) { time = _time; minCount = _minCount; maxCount = _maxCount; }
+            public short maxCount;
+            public Burst(float _time, short _minCount, short _maxCount) { maxCount = _maxCount; }
         }
 
         public struct EmissionModule
@@ -172,12 +166,11 @@ namespace UnityEngine
         }
 
         public Burst[] bursts = new Burst[0];
-        public bool isPlaying { get; private set; }
         /// <summary>How many times Play was called.</summary>
         public int plays;
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
-        public void Play() { isPlaying = true; plays++; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { plays++; }
+        public void Stop() { }
     }
 
     public class AudioClip : Object
@@ -212,10 +205,10 @@ namespace UnityEngine
         None = 0,
         FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeAll = 126
     }
 
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Acceleration = 5 }
 
     public static class Physics
     {
@@ -233,8 +226,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
-            if (mode == ForceMode.Acceleration || mode == ForceMode.Force) velocity += force * Time.fixedDeltaTime;
-            else velocity += force;
+            velocity += force * Time.fixedDeltaTime;
         }
 
         internal void Move(float dt)
@@ -249,7 +241,6 @@ namespace UnityEngine
 
     public class Collider : Component { }
     public class SphereCollider : Collider { }
-    public class BoxCollider : Collider { }
     public class Cloth : Component { }
 
     public class Collision
@@ -263,7 +254,7 @@ namespace UnityEngine
         bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
     }
 
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, MiddleCenter = 4 }
+    public enum TextAnchor { UpperCenter = 1 }
 
     public class GUIStyleState
     {
@@ -287,9 +278,7 @@ namespace UnityEngine
     /// <summary>The Android bridge of a device with no other apps installed.</summary>
     public class AndroidJavaObject
     {
-        protected readonly string className;
-
-        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public AndroidJavaObject(string className, params object[] args) { }
 
         public T Call<T>(string methodName, params object[] args)
         {

@@ -12,7 +12,7 @@ namespace Facebook.Unity
     public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET, POST }
 
     public interface IResult
     {
@@ -49,13 +49,11 @@ namespace Facebook.Unity
         public static readonly List<string> posts = new List<string>();
 
         public static bool IsLoggedIn { get; private set; }
-        public static bool IsInitialized { get; private set; }
 
-        static FB() { Engine.resetting += () => { IsLoggedIn = IsInitialized = false; _scores.Clear(); posts.Clear(); }; }
+        static FB() { Engine.resetting += () => { IsLoggedIn = false; _scores.Clear(); posts.Clear(); }; }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
-            IsInitialized = true;
             onInitComplete?.Invoke();
         }
 

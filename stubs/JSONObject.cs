@@ -8,13 +8,13 @@ using LitJson;
 
 public class JSONObject
 {
-    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL, BAKED }
+    public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
-    public Type type = Type.NULL;
-    public List<JSONObject> list;
-    public List<string> keys;
+    Type type = Type.NULL;
+    List<JSONObject> list;
+    List<string> keys;
     public string str;
-    public double n;
+    double n;
     public bool b;
 
     public JSONObject() { }
@@ -93,9 +93,6 @@ public class JSONObject
     }
 
     public void Add(int value) { Add(new JSONObject { type = Type.NUMBER, n = value }); }
-    public void Add(float value) { Add(new JSONObject { type = Type.NUMBER, n = value }); }
-    public void Add(bool value) { Add(new JSONObject { type = Type.BOOL, b = value }); }
-    public void Add(string value) { Add(new JSONObject { type = Type.STRING, str = value }); }
 
     public void AddField(string name, JSONObject obj)
     {

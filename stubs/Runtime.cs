@@ -16,8 +16,6 @@ namespace UnityEngine
         public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get { return Engine.frame; } }
         public static float timeScale = 1f;
 
         internal static void Reset()
@@ -39,7 +37,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public class Gyroscope
     {
@@ -93,9 +91,9 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return _keyUp.TryGetValue(key, out int f) && f == Engine.frame; }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Portuguese = 28, Spanish = 34, Unknown = 42 }
+    public enum SystemLanguage { English = 10, French = 14, Portuguese = 28, Spanish = 34 }
 
     public static class Application
     {
@@ -132,7 +130,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
     }
 
@@ -165,8 +162,6 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
-        public static void DeleteAll() { Values.Clear(); }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }

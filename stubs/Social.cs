@@ -26,7 +26,6 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string userID { get; }
         int rank { get; }
@@ -66,7 +65,6 @@ namespace UnityEngine.SocialPlatforms
 
     internal class Score : IScore
     {
-        public string leaderboardID { get; set; }
         public long value { get; set; }
         public string userID { get; set; }
         public int rank { get; set; }
@@ -115,7 +113,7 @@ namespace UnityEngine.SocialPlatforms
         {
             if (!scores.TryGetValue(board, out var kept)) return new IScore[0];
             return kept.OrderByDescending(s => s.Value)
-                .Select((s, i) => (IScore)new Score { leaderboardID = board, userID = s.Key, value = s.Value, rank = i + 1 }).ToArray();
+                .Select((s, i) => (IScore)new Score { userID = s.Key, value = s.Value, rank = i + 1 }).ToArray();
         }
     }
 }
@@ -143,8 +141,8 @@ namespace UnityEngine
 namespace GooglePlayGames.BasicApi
 {
     public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
-    public enum LeaderboardStart { TopScores = 1, PlayerCentered = 2 }
-    public enum LeaderboardCollection { Public = 1, Social = 2 }
+    public enum LeaderboardStart { TopScores = 1 }
+    public enum LeaderboardCollection { Public = 1 }
     public enum UIStatus { Valid = 1 }
 
     public class LeaderboardScoreData
@@ -208,7 +206,7 @@ namespace GooglePlayGames
             {
                 Valid = user.authenticated,
                 Scores = all.Take(rowCount).ToArray(),
-                PlayerScore = all.FirstOrDefault(s => s.userID == user.id) ?? new Score { leaderboardID = leaderboardId, userID = user.id }
+                PlayerScore = all.FirstOrDefault(s => s.userID == user.id) ?? new Score { userID = user.id }
             });
         }
     }

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, easeInCubic, easeOutCubic, easeInOutQuart, easeOutElastic, easeOutQuad, easeInQuad, spring, punch }
+    public enum EaseType { linear, easeInCubic, easeOutCubic, easeInOutQuart, easeOutElastic, easeOutQuad }
 
     enum Kind { Move, Rotate, Scale, Shake, Fade, Value }
 
