@@ -1,6 +1,6 @@
-// Replaces the AssetBundles manager: text assets are read from <folder>/<bundle>/<name>.json, each load
-// done from the next frame on; the art
-// (textures, materials, prefabs) is missing here, so each is a blank placeholder named as asked.
+// Replaces the AssetBundles manager: text assets are read from <folder>/<bundle>/<name>.json; the art
+// (textures, materials, prefabs) is missing here, so each is a blank placeholder named as asked. A
+// load is done from the next frame on, as the engine's are.
 using System;
 using System.Collections;
 using System.IO;

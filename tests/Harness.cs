@@ -78,6 +78,9 @@ public abstract class GameTest : IDisposable
         Engine.Step();
     }
 
+    /// <summary>The frames that building the map and a comic take: each asset they load is ready a frame later.</summary>
+    protected const int MapFrames = 12, ComicFrames = 6;
+
     /// <summary>Loads a scene the way the end of a frame would, and runs its first frames.</summary>
     protected void Load(string scene, LoadSceneMode mode = LoadSceneMode.Single, int frames = 2)
     {

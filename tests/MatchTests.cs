@@ -20,13 +20,13 @@ public class MatchTests : GameTest
         statuses[level * 4 + challenge] = 2;
         before?.Invoke();
         SaveProgress(statuses);
-        Load("RoadMapScreen", frames: 12);
+        Load("RoadMapScreen", frames: MapFrames);
         TutorialController.instance.ignoreTutorial = true;
         Find<AppRoadMapController>().model.content.transform.GetChild(level).Find("Challenge" + (challenge + 1)).GetComponent<Button>().onClick.Invoke();
         Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame" || ActiveScene == "HQStory", 200));
         if (ActiveScene == "HQStory")
         {
-            Engine.Step(6);
+            Engine.Step(ComicFrames);
             Find<AppHQStoryController>().OnClickPlay();
             Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame", 200));
         }

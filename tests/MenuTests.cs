@@ -66,7 +66,7 @@ public class MenuTests : GameTest
         Boot();
         GameSettings.stamina = stamina;
         SaveProgress(statuses);
-        Load("RoadMapScreen", frames: 12);
+        Load("RoadMapScreen", frames: MapFrames);
         return Find<AppRoadMapController>();
     }
 
@@ -113,7 +113,7 @@ public class MenuTests : GameTest
     public void AFirstStartPlaysTheTrainingAtOnce()
     {
         Boot();
-        Load("RoadMapScreen", frames: 12);
+        Load("RoadMapScreen", frames: MapFrames);
         Assert.Equal(0, Find<AppRoadMapController>().model.content.transform.childCount);
         Assert.True(Engine.StepUntil(() => ActiveScene == "CoreLoopGame", 200));
         Assert.True(GameSettings.isTreinament);
@@ -204,7 +204,7 @@ public class MenuTests : GameTest
         Boot();
         GameSettings.hqAsset = new[] { "Level1Magazine_01", "Level1Magazine_02" };
         GameSettings.pageCount = 1;
-        Load("HQStory", frames: 6);
+        Load("HQStory", frames: ComicFrames);
         var story = Find<AppHQStoryController>();
         Assert.Equal("Level1Magazine_02", story.container.GetChild(0).name);
         story.OnMovePage(new Vector2(0, 0.05f));
@@ -219,7 +219,7 @@ public class MenuTests : GameTest
         Boot();
         GameSettings.LoadAndSetLevels(1, 2, 4, "FinalScene", new[] { "FinalMagazine_01", "FinalMagazine_02" });
         GameSettings.showingLevelFinal = true;
-        Load("HQStory", frames: 6);
+        Load("HQStory", frames: ComicFrames);
         Assert.Equal("FinalMagazine_01", Find<AppHQStoryController>().container.GetChild(0).name);
         Assert.Equal("Endgame", Find<MusicController>().musicsSource.clip.name);
         Find<AppHQStoryController>().OnClickPlay();

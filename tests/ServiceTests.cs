@@ -164,7 +164,7 @@ public class ServiceTests : GameTest
         Assert.Equal((1, 1), (HZVideoAd.shown, HZIncentivizedAd.shown));
 
         SaveProgress(new[] { 2, 0, 0, 0, 0, 0, 0, 0 });
-        Load("RoadMapScreen", frames: 12);
+        Load("RoadMapScreen", frames: MapFrames);
         tool.ShowDebugScreen();
         Assert.Equal(0f, Time.timeScale);
         tool.AddLevel(2);

@@ -6,11 +6,14 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
+    /// <summary>The frames that building the ball and power-up lists takes: each icon is ready a frame later.</summary>
+    const int ListFrames = 40;
+
     void Shop(int coins = 150)
     {
         Boot();
         GameSettings.currency = coins;
-        Load("EquipAndShopScreen", frames: 40);
+        Load("EquipAndShopScreen", frames: ListFrames);
     }
 
     [Fact]
@@ -83,7 +86,7 @@ public class ShopTests : GameTest
         Transform[] lists = { Find<MegaBallShopController>().content.transform, Find<PowerUpShopController>().content.transform };
         Vector2[] firstCards = lists.Select(l => ((RectTransform)l.GetChild(0)).anchoredPosition).ToArray();
         modules[3].buyWithCoins.onClick.Invoke();
-        Engine.Step(40);
+        Engine.Step(ListFrames);
         Assert.Equal(firstCards, lists.Select(l => ((RectTransform)l.GetChild(0)).anchoredPosition).ToArray());
         Assert.Contains(2, GameSettings.buyedBalls);
         Assert.Equal(2, GameSettings.buyedPowerUps[0]);
