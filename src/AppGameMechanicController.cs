@@ -471,6 +471,7 @@ public class AppGameMechanicController : MonoBehaviour
     public int CheckWinningStatus()
     {
         int status = LBVAValues.GAME_STATUS_PLAYING;
+        int objectives = 0;
         
         if (GameSettings.objectiveWinOpponent && GameSettings.objectivePoints > 0)
         {
@@ -483,21 +484,31 @@ public class AppGameMechanicController : MonoBehaviour
         else if(GameSettings.objectiveWinOpponent)
         {
             status += (model.gameHUD.model.playerPoints > model.gameHUD.model.opponentPoints + GameSettings.objectiveDifference) ? 1 : LBVAValues.GAME_STATUS_PLAYING;
+            objectives++;
         }
 
         if (GameSettings.objectivePoints > 0)
         {
             status += (model.gameHUD.model.playerPoints >= GameSettings.objectivePoints) ? 1 : LBVAValues.GAME_STATUS_PLAYING;
+            objectives++;
         }
 
         if (GameSettings.objectiveSequence > 0)
         {
             status += (GameSettings.maxComboSequence >= GameSettings.objectiveSequence) ? 1 : LBVAValues.GAME_STATUS_PLAYING;     
+            objectives++;
         }
 
         if (GameSettings.objectivePowerUps > 0)
         {
             status += (GameSettings.usedPowerups >= GameSettings.objectivePowerUps) ? 1 : LBVAValues.GAME_STATUS_PLAYING;
+            objectives++;
+        }
+
+        // The player wins only once every objective is met.
+        if (status > 0 && status < objectives)
+        {
+            status = LBVAValues.GAME_STATUS_PLAYING;
         }
 
         Debug.Log(">>" + status);

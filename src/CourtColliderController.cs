@@ -87,6 +87,7 @@ public class CourtColliderController : MonoBehaviour {
 				else{		
 					model.opponentBall.StopComboFX();
 					_comboOpponentCount = 0;
+					GameSettings.opponentComboSequence = 0;
 					
 					GameHUDController.instance.HideComboOpponent();
 				}		

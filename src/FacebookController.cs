@@ -66,7 +66,7 @@ public class FacebookController: MonoBehaviour{
 		} else {
 			if (FB.IsLoggedIn) {
 				Debug.Log ("FB Logged In");
-				FBPublishLogin(_onLoginCallback);
+				FBPublishLogin();
 				
 				if(_onLoginCallback != null) {
 					_onLoginCallback.Invoke(result.Error == null && 

@@ -14,6 +14,7 @@ public class GameHUDController : MonoBehaviour {
 	private List<Sprite> _powerUpsSprite;
 
 	private bool _isBreathing;
+	private Coroutine _comboAnimation;
 
 	public float comboAnimationTime = 2.2f;
 
@@ -198,17 +199,18 @@ public class GameHUDController : MonoBehaviour {
 
 		combo.transform.FindChild ("ComboPointer").GetComponent<Text> ().text = "x" + GameSettings.comboSequence;
 
+		if(_comboAnimation != null) StopCoroutine (_comboAnimation);
 		if(GameSettings.comboSequence > 8) {
 			model.combox2.gameObject.SetActive (false);
 			model.combox3.gameObject.SetActive (true);
 			
-			StartCoroutine (AnimateCombo (model.combox3));
+			_comboAnimation = StartCoroutine (AnimateCombo (model.combox3));
 		} else {
 
 			model.combox2.gameObject.SetActive (true);
 			model.combox3.gameObject.SetActive (false);
 			
-			StartCoroutine (AnimateCombo (model.combox2));
+			_comboAnimation = StartCoroutine (AnimateCombo (model.combox2));
 		}
 		combo.transform.localScale = new Vector3 (1, 1, 1);
 		iTween.ScaleFrom(combo, 

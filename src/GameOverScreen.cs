@@ -126,14 +126,14 @@ public class GameOverScreen : MonoBehaviour
 
                 // Load asset from assetBundle.
                 AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(AssetBundleName, prizeBall, typeof(Texture2D));
-                if (request == null)
-                    yield break;
+                if (request != null)
+                {
+                    yield return StartCoroutine(request);
 
-                yield return StartCoroutine(request);
+                    Texture2D ballIcon = request.GetAsset<Texture2D>();
 
-                Texture2D ballIcon = request.GetAsset<Texture2D>();
-
-                reward.GetComponentInChildren<Image>().sprite	= Sprite.Create(ballIcon, new Rect(0.0f, 0.0f, ballIcon.width, ballIcon.height), new Vector2(.5f,.5f));
+                    reward.GetComponentInChildren<Image>().sprite	= Sprite.Create(ballIcon, new Rect(0.0f, 0.0f, ballIcon.width, ballIcon.height), new Vector2(.5f,.5f));
+                }
                 reward.transform.FindChild("PremiumTitle").GetComponentInChildren<Text>().text			= LocalizationController.instance.Localize(ballsData[GameSettings.rewardBallID]["localizationNameID"].ToString());
 
 				GameSettings.buyedBalls.Add(GameSettings.rewardBallID);
@@ -152,14 +152,14 @@ public class GameOverScreen : MonoBehaviour
 
                 // Load asset from assetBundle.
                 AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(AssetBundleName, prizePU, typeof(Texture2D));
-                if (request == null)
-                    yield break;
+                if (request != null)
+                {
+                    yield return StartCoroutine(request);
 
-                yield return StartCoroutine(request);
+                    Texture2D ballIcon = request.GetAsset<Texture2D>();
 
-                Texture2D ballIcon = request.GetAsset<Texture2D>();
-
-                reward.GetComponentInChildren<Image>().sprite	= Sprite.Create(ballIcon, new Rect(0.0f, 0.0f, ballIcon.width, ballIcon.height), new Vector2(.5f,.5f));
+                    reward.GetComponentInChildren<Image>().sprite	= Sprite.Create(ballIcon, new Rect(0.0f, 0.0f, ballIcon.width, ballIcon.height), new Vector2(.5f,.5f));
+                }
                 reward.transform.FindChild("PremiumTitle").GetComponentInChildren<Text>().text			= LocalizationController.instance.Localize(powerUpsData[rpu]["localizationNameID"].ToString());
 
 				GameSettings.buyedPowerUps[rpu]++;

@@ -16,10 +16,7 @@ public class GameSettings {
 
     public const string META_INITIALTIME = "metaDataLBVA_InitialTime";
     public const string META_AUDIOCONFIG = "metaDataLBVA_AudioConfig";
-    /// <summary>
-    /// Same key string as META_AUDIOCONFIG, so both constants address one stored entry.
-    /// </summary>
-    public const string META_MUSICCONFIG = "metaDataLBVA_AudioConfig";
+    public const string META_MUSICCONFIG = "metaDataLBVA_MusicConfig";
     public const string META_GAMEPLAY_SAVE = "metaDataLBVA_GameplaySave";
     public const string META_RATING = "metaDataLBVA_Rating";
     public const string META_NOTIFICATION_DAY1 = "metaDataLBVA_1DayReward";

@@ -206,7 +206,7 @@ public class GooglePlayServiceController : MonoBehaviour
             rankingData.rank = d.rank;
             rankingData.id = d.userID;
             rankingData.points = d.value;
-            rankingData.me = d.userID == data.PlayerScore.userID;
+            rankingData.me = data.PlayerScore != null && d.userID == data.PlayerScore.userID;
             rank.Add(rankingData);
         }
         Social.LoadUsers(usersID, (profiles) =>
@@ -235,7 +235,7 @@ public class GooglePlayServiceController : MonoBehaviour
             rankingData.rank = d.rank;
             rankingData.id = d.userID;
             rankingData.points = d.value;
-            rankingData.me = d.userID == data.localUserScore.userID;
+            rankingData.me = data.localUserScore != null && d.userID == data.localUserScore.userID;
             rank.Add(rankingData);
         }
         Social.LoadUsers(usersID, (profiles) =>
@@ -253,6 +253,8 @@ public class GooglePlayServiceController : MonoBehaviour
     private IEnumerator WaitPics(List<RankingDataModel> data, IUserProfile[] profiles)
     {
         int i = 0;
+        // A player with no avatar never gets an image, so the pictures are waited for a few seconds at most.
+        float giveUpAt = Time.unscaledTime + 5f;
         yield return new WaitUntil(() =>
         {
             int count = 0;
@@ -262,7 +264,7 @@ public class GooglePlayServiceController : MonoBehaviour
                 if (profiles[i].image == null)
                     count++;
             }
-            return count == 0;
+            return count == 0 || Time.unscaledTime >= giveUpAt;
         });
 
         leadeboardCallback(data, false);

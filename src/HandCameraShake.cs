@@ -7,7 +7,7 @@ public class HandCameraShake : MonoBehaviour {
 	public float coroutineTimer		= 0.4f;
 	private Vector3	originalPos;
 
-	void Start () 
+	void Awake () 
 	{
 		originalPos					= transform.position;
 	}

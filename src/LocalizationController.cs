@@ -21,7 +21,7 @@ public class LocalizationController : MonoBehaviour {
 
     void Awake(){
 
-        if (_instance == null) {
+        if (_instance == null || _instance == this) {
 			_instance = this;
             DontDestroyOnLoad(this.gameObject);			
             
@@ -88,7 +88,7 @@ public class LocalizationController : MonoBehaviour {
 		get {
 			if (_instance == null) {
 				_instance = FindObjectOfType<LocalizationController>();
-                DontDestroyOnLoad(_instance.gameObject);
+                if (_instance != null) DontDestroyOnLoad(_instance.gameObject);
             }				
 			return _instance;
 		}

@@ -41,15 +41,19 @@ public class MapMarkerView : MonoBehaviour {
         set {
             _isSelected = value;
 
-            if (_selectedMarker != null && _selectedMarker != this) {
-                _selectedMarker.isSelected = false;
+            if (value) {
+                if (_selectedMarker != null && _selectedMarker != this) {
+                    _selectedMarker.isSelected = false;
+                }
+                _selectedMarker = this;
             }
-            _selectedMarker = this;
 
             selected.gameObject.SetActive(value);
 
-            iTween.ScaleTo(selected.gameObject, iTween.Hash("time", 0.1f, "scale", new Vector3(1.2f, 1.2f, 1.2f)));
-            iTween.ScaleTo(selected.gameObject, iTween.Hash("time", 0.1f, "scale", new Vector3(1f, 1f, 1f), "delay", 0.1f));
+            if (value) {
+                iTween.ScaleTo(selected.gameObject, iTween.Hash("time", 0.1f, "scale", new Vector3(1.2f, 1.2f, 1.2f)));
+                iTween.ScaleTo(selected.gameObject, iTween.Hash("time", 0.1f, "scale", new Vector3(1f, 1f, 1f), "delay", 0.1f));
+            }
         }
     }
 

@@ -60,7 +60,7 @@ public class MegaBallShopController : MonoBehaviour
 
             var ballrequest = AssetBundleManager.LoadAssetAsync("balls-bundle", assetName, typeof(Texture2D));
             if (ballrequest == null)
-                yield break;
+                continue;
             yield return StartCoroutine(ballrequest);
 
             BallStoreModuleView go = Instantiate(ballStorePrefab).GetComponent<BallStoreModuleView>();

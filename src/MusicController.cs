@@ -26,7 +26,7 @@ public class MusicController : MonoBehaviour{
 	void Awake()
 	{	
 		// The first instance survives scene loads; later copies destroy themselves.
-		if (_instance == null) {
+		if (_instance == null || _instance == this) {
 			_instance = this;
 			DontDestroyOnLoad (gameObject);
 
@@ -36,7 +36,7 @@ public class MusicController : MonoBehaviour{
 			// stay.
 			if(PlayerPrefs.HasKey("metaDataLBVA_AudioConfig"))
 			{
-				float musicVolume = PlayerPrefs.GetFloat("metaDataLBVA_AudioConfig");
+				float musicVolume = PlayerPrefs.GetFloat("metaDataLBVA_MusicConfig", musicsSource.volume);
 				float audioVolume = PlayerPrefs.GetFloat("metaDataLBVA_AudioConfig");
 
 				OnChangeMusicVolume(musicVolume);
@@ -78,7 +78,7 @@ public class MusicController : MonoBehaviour{
 			if(_instance == null) {
 				_instance = FindObjectOfType<MusicController>();
 				//Tell unity not to destroy this object when loading a new scene!
-				DontDestroyOnLoad(_instance.gameObject);
+				if (_instance != null) DontDestroyOnLoad(_instance.gameObject);
 			}
 			
 			return _instance;

@@ -130,7 +130,7 @@ public class PersistenceController : MonoBehaviour {
         string encodedMetaData = System.Convert.ToBase64String(plainTextBytes);
         PlayerPrefs.SetString("metaDataLBVA_GameplaySave", encodedMetaData);
 
-        PlayerPrefs.SetFloat("metaDataLBVA_AudioConfig", MusicController.instance.musicsSource.volume);
+        PlayerPrefs.SetFloat("metaDataLBVA_MusicConfig", MusicController.instance.musicsSource.volume);
         PlayerPrefs.SetFloat("metaDataLBVA_AudioConfig", MusicController.instance.audioVolume);
 
         //Force save metadata

@@ -37,7 +37,7 @@ public class PowerUpShopController : MonoBehaviour {
 
 
             var ballrequest = AssetBundles.AssetBundleManager.LoadAssetAsync("powerups-bundle", material, typeof(Texture2D));
-            if (ballrequest == null) yield break;
+            if (ballrequest == null) continue;
 
             yield return StartCoroutine(ballrequest);
 

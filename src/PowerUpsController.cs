@@ -13,6 +13,7 @@ public class PowerUpsController : MonoBehaviour {
 	bool _usingTimerPowerUp = false;
 	object[] _originalPUValues;
 	int[] _PUCalls;
+	static readonly string[][] _sharedKinds = { new[]{"perfect", "focus"}, new[]{"slow_motion", "freeze"} };
 
 	void Start() {
 		_powerUps = PersistenceController.instance.LoadMetaData("metaDataLBVA_PowerUps");
@@ -60,7 +61,7 @@ public class PowerUpsController : MonoBehaviour {
 		button.transform.FindChild("RemainingPU").GetComponent<Text>().text = GameSettings.buyedPowerUps[pwID].ToString();
 		button.transform.FindChild ("Time").GetComponent<TimeWatchAnimationView> ().StartTime (effectTime, GameSettings.buyedPowerUps[pwID]);
 		int buttonID = int.Parse(button.name.Substring(11))-1;
-		int powerUp = GameSettings.selectedPowerUps[buttonID];
+		int powerUp = SharedSlot(GameSettings.selectedPowerUps[buttonID]);
 		_PUCalls [powerUp]++;
 		MusicController.instance.PlaySound ("PowerUpUse", false);
 		switch (info["iconName"].ToString ()) {
@@ -102,6 +103,21 @@ public class PowerUpsController : MonoBehaviour {
 			break;
 		}
 		Debug.Log ("chamando efeito " + info["iconName"].ToString ());
+	}
+
+	/// <summary>
+	/// Power-ups that change the same values (the aim, the opponent's speeds) count their calls and keep
+	/// the original values in one slot, the first of them, so the last one to end restores the original.
+	/// </summary>
+	int SharedSlot(int pwID) {
+		string kind = _powerUps[pwID]["iconName"].ToString();
+		foreach (string[] kinds in _sharedKinds) {
+			if (Array.IndexOf(kinds, kind) < 0) continue;
+			for (int i = 0; i < _powerUps.Length; i++) {
+				if (Array.IndexOf(kinds, _powerUps[i]["iconName"].ToString()) >= 0) return i;
+			}
+		}
+		return pwID;
 	}
 
 	/******************************************************

@@ -96,7 +96,7 @@ public class PushNotificationController : MonoBehaviour {
 		var notification = new Dictionary<string, object>(); // Notification content
 		notification["contents"] = translatedTexts;
 		notification["include_player_ids"] = new List<string>() { _USER_ID };
-		notification["send_after"] = System.DateTime.Now.ToUniversalTime().AddHours(hours).ToString("U");
+		notification["send_after"] = System.DateTime.Now.ToUniversalTime().AddHours(hours).ToString("yyyy-MM-dd HH:mm:ss 'GMT+0000'", System.Globalization.CultureInfo.InvariantCulture);
 		data["metadataTrigger"] = metadataTriggerName;
 		notification["data"] = data;
 		OneSignal.PostNotification(notification, (responseSuccess) => {

@@ -75,6 +75,7 @@ public class TutorialBackgroundClickController : MonoBehaviour, ICanvasRaycastFi
     {
         _canClick = false;
         backgroundAsButton = false;
+        Destroy(_myTexture2D);
         _myTexture2D = null;
     }
 }

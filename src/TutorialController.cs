@@ -32,7 +32,7 @@ public class TutorialController : MonoBehaviour
     bool _pauseTimeScale;
 	// Use this for initialization
 	void Awake () {
-        if (_instance == null)
+        if (_instance == null || _instance == this)
         {
             _instance = this;
             // The first instance survives scene loads and starts hidden. Any later copy is
@@ -121,6 +121,8 @@ public class TutorialController : MonoBehaviour
         // Unpauses first, because the WaitForSeconds in OnContinue uses scaled time and would
         // never finish at timeScale 0.
         if (Time.timeScale == 0) Time.timeScale = 1;
+        // A second click within the wait restarts it, so the step is continued once.
+        StopAllCoroutines();
         StartCoroutine(OnContinue());
     }
 

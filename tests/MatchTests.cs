@@ -200,7 +200,7 @@ public class MatchTests : GameTest
         Open(0, 1);
         StartPlay();
         GameSettings.stamina = 50;
-        foreach (int kind in new[] { 0, 2, 3, 4, 5, 7, 8, 9, 10, 11 })
+        foreach (int kind in new[] { 1, 0, 2, 3, 4, 5, 7, 8, 9, 10, 12, 11 })
         {
             GameSettings.selectedPowerUps = new System.Collections.Generic.List<int> { kind };
             GameSettings.buyedPowerUps[kind] = 1;
@@ -281,6 +281,7 @@ public class MatchTests : GameTest
     [InlineData(true, 5, 0, 0, 0, 5, 5, -1)]
     [InlineData(true, 0, 4, 0, 0, 0, 0, -2)]
     [InlineData(false, 0, 0, 1, 0, 0, 0, 1)]
+    [InlineData(false, 2, 0, 2, 0, 2, 0, 0)]
     public void WinningStatusForEachObjective(bool beatOpponent, int points, int sequence, int powerUps, int difference, int player, int opponent, int expected)
     {
         Open(0, 1);

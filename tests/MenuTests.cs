@@ -139,6 +139,8 @@ public class MenuTests : GameTest
     {
         Map(new[] { 1, 2, 0, 0, 2, 0, 0, 0 });
         Marker(0, 1).GetComponent<Button>().onClick.Invoke();
+        Marker(0, 0).isSelected = false;
+        Assert.True(Marker(0, 1).selected.gameObject.activeSelf);
         Assert.Equal("level1_mission2_description", GameSettings.missionDescription);
         Assert.True(GameSettings.haveOpponent && GameSettings.objectiveWinOpponent);
         Assert.Equal(30, GameSettings.gameTimer);

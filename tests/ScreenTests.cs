@@ -203,6 +203,7 @@ public class ScreenTests : GameTest
         Boot();
         var music = Find<MusicController>();
         music.OnChangeAudioVolume(0.4f);
+        music.OnChangeMusicVolume(0.7f);
         music.PlaySound("Ok");
         music.PlaySound("breathing", true);
         Assert.Equal(0.4f, music.GetComponents<AudioSource>().First(a => a != music.musicsSource && a.clip.name == "Ok").volume);
@@ -220,8 +221,11 @@ public class ScreenTests : GameTest
         Assert.Equal("Level1", music.musicsSource.clip.name);
         PersistenceController.instance.SaveGameSettings();
         Engine.Reset();
-        Boot();
-        Assert.Equal(0.4f, Find<MusicController>().audioVolume);
-        Assert.Equal(0.4f, Find<MusicController>().musicsSource.volume);
+        // Another script of the scene reads the instance before the controller's Awake.
+        Engine.scenes["Music"] = () => Assert.Same(Scenes.BuildMusic(), MusicController.instance);
+        Load("Music");
+        Assert.Equal(0.4f, MusicController.instance.audioVolume);
+        Assert.Equal(0.7f, MusicController.instance.musicsSource.volume);
+        MusicController.instance.PlaySound("Ok");
     }
 }

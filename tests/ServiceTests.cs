@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Facebook.Unity;
 using GooglePlayGames;
@@ -19,6 +21,8 @@ public class ServiceTests : GameTest
         Assert.Equal("It's been a week! Come back and play.", texts["en"]);
         Assert.Equal(new[] { "en", "pt", "es", "fr" }, texts.Keys.ToArray());
         Assert.Equal(1, PlayerPrefs.GetInt(GameSettings.META_NOTIFICATION_DAY30));
+        DateTime sendAfter = DateTime.ParseExact((string)OneSignal.notifications[1]["send_after"], "yyyy-MM-dd HH:mm:ss 'GMT+0000'", CultureInfo.InvariantCulture);
+        Assert.InRange((sendAfter - DateTime.UtcNow).TotalHours, 24 * 7 - 1, 24 * 7);
         new GameObject("Push").AddComponent<PushNotificationController>();
         Assert.Equal(3, OneSignal.notifications.Count);
         Assert.True(PushNotificationController.pushIsActive);
@@ -97,9 +101,9 @@ public class ServiceTests : GameTest
     {
         Boot();
         var fb = new GameObject("FBController").AddComponent<FacebookController>();
-        bool? loggedIn = null;
-        fb.FBLogin(b => loggedIn = b);
-        Assert.True(loggedIn);
+        var logins = new List<bool>();
+        fb.FBLogin(logins.Add);
+        Assert.Equal(new[] { true }, logins);
         Assert.True(fb.IsLoggedIn());
         fb.FBSaveLeaderboard(50);
         List<RankingDataModel> ranking = null;
