@@ -39,7 +39,7 @@ public class AppRoadMapController : MonoBehaviour {
             yield break;
         yield return StartCoroutine(request);
 
-        TextAsset jsonText = (TextAsset) request.GetAsset<TextAsset>();
+        TextAsset jsonText = request.GetAsset<TextAsset>();
         _jsonManifest = new JSONObject(jsonText.text, -2, false, false);
         string[] hqendings = new string[_jsonManifest[_questCount]["finalEndingHQ"].Count];
         for (int i = 0; i < hqendings.Length; i++)
@@ -70,7 +70,7 @@ public class AppRoadMapController : MonoBehaviour {
 
         Texture2D prefab = request.GetAsset<Texture2D>();
         if(prefab != null)
-            ((Image) model.background).sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
+            model.background.sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
 
 
 
@@ -80,7 +80,7 @@ public class AppRoadMapController : MonoBehaviour {
         for (int l = 0; l < _jsonManifest[_questCount]["levelsInfo"].Count; l++)
         {
             Image mapModule = model.mapModulePrefab1;
-			RectTransform g1 = ((Image) Instantiate(mapModule)).GetComponent<RectTransform>();
+			RectTransform g1 = Instantiate(mapModule).GetComponent<RectTransform>();
 
             if (model.content.transform.childCount > 0)
             {
@@ -110,7 +110,7 @@ public class AppRoadMapController : MonoBehaviour {
 
             prefab = request.GetAsset<Texture2D>();
             if (prefab != null)
-                ((Image)currentLevel.FindChild("Icon").GetComponent<Image>()).sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
+                currentLevel.FindChild("Icon").GetComponent<Image>().sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
 
             SetInfoButtonListener(currentLevel.FindChild("LevelInfo").GetComponent<Button>(), l);
 
@@ -355,10 +355,10 @@ public class AppRoadMapController : MonoBehaviour {
         {
             if (!GameSettings.haveEarnedByLoginOnFacebook)
             {
-                ((Image)model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>()).sprite = model.facebook_first_connect;
+                model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>().sprite = model.facebook_first_connect;
             }
             else {
-                ((Image)model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>()).sprite = model.facebook_disconnected;
+                model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>().sprite = model.facebook_disconnected;
                 if(model.facebookConnectButton.GetComponentInChildren<Text>() != null)
                 {
                     Destroy(model.facebookConnectButton.GetComponentInChildren<Text>().gameObject);
@@ -368,7 +368,7 @@ public class AppRoadMapController : MonoBehaviour {
         }
         else
         {
-            ((Image)model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>()).sprite = model.facebook_connected;
+            model.facebookConnectButton.transform.FindChild("Icon").GetComponent<Image>().sprite = model.facebook_connected;
             if (model.facebookConnectButton.GetComponentInChildren<Text>() != null)
             {
                 Destroy(model.facebookConnectButton.GetComponentInChildren<Text>().gameObject);

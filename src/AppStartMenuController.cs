@@ -26,9 +26,9 @@ public class AppStartMenuController : MonoBehaviour {
 	}
 
 	public void OnClickExit() {
-        AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_button_exit_alert_title"), LocalizationController.instance.Localize("startmenu_button_exit_alert_text"),1, null, new System.Action(() => {
+        AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_button_exit_alert_title"), LocalizationController.instance.Localize("startmenu_button_exit_alert_text"), AlertScreen.ALERT_YN, null, () => {
             Application.Quit();
-        }));
+        });
 	}
 		
 	public void OnClickVestiary() {

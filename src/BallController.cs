@@ -250,9 +250,8 @@ public class BallController : MonoBehaviour {
 		if(model.isIABall == false){
 			//Pega a posição atual da camera
 			float cameraDistanceY = 2f;
-			Vector3 camPos = model.camera.transform.position;
 			//Altera a posição da camera de acordo com a posição do objeto de destino vista no Editor de Projetos (estático)
-			camPos = model.basketBallView.transform.position - (model.basketBallView.transform.forward * model.cameraDistance);
+			Vector3 camPos = model.basketBallView.transform.position - (model.basketBallView.transform.forward * model.cameraDistance);
 			//Pega a distancia da camera do chão desejada no Editor de Projetos posição (estático)
 			camPos.y = cameraDistanceY;
 
@@ -265,8 +264,8 @@ public class BallController : MonoBehaviour {
 			model.charCameraAnimation.GetComponentInChildren<Animation>().Stop();	
 			//Desativa a animação de arremesso
 			model.character.GetComponent<Animator>().SetBool("isThrowing", false);
-			model.character.transform.position = model.camera.transform.FindChild("PlayerFollow").transform.position;
-			model.character.transform.rotation = model.camera.transform.FindChild("PlayerFollow").transform.rotation;
+			model.character.transform.position = model.camera.transform.FindChild("PlayerFollow").position;
+			model.character.transform.rotation = model.camera.transform.FindChild("PlayerFollow").rotation;
 			//Câmera olha para o aro
 			model.camera.transform.LookAt(model.basketLookAt.transform);
 			
@@ -417,8 +416,7 @@ public class BallController : MonoBehaviour {
 		get{return GameSettings.stamina;}
 		set{
 			GameSettings.stamina = value;
-			float temp = 0.5f + (GameSettings.stamina * 0.01f);
-			model.charAnimSpeed = temp;
+			model.charAnimSpeed = 0.5f + (GameSettings.stamina * 0.01f);
 		}
 	}
 }

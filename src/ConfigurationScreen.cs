@@ -78,7 +78,7 @@ public class ConfigurationScreen : MonoBehaviour
 
     public void ToggleNotification(){
         MusicController.instance.PlaySound("Ok");
-        OneSignal.SetSubscription(notificationSlider.value == 1.0f ? true : false);
+        OneSignal.SetSubscription(notificationSlider.value == 1.0f);
         PushNotificationController.pushIsActive = notificationSlider.value == 1.0f;
     }
 

@@ -58,12 +58,11 @@ public class GameHUDController : MonoBehaviour {
 
 		if(Social.localUser.image != null) {
 			bool nonEmpty = false;
-			Color firstPixel = new Color();
 			
 			Color[] pixelColors = Social.localUser.image.GetPixels ();
 			
-			firstPixel = pixelColors [0];
-			foreach(Color c in (pixelColors)) {
+			Color firstPixel = pixelColors [0];
+			foreach(Color c in pixelColors) {
 				if(firstPixel != c) {
 					nonEmpty = true;
 					break;
@@ -83,7 +82,6 @@ public class GameHUDController : MonoBehaviour {
 		if(_powerUpsData != null) {
 			for(int i = 0; i < _powerUpsData.Count; i++) {
 				if(_powerUpsData.Count <= model.powerUpsButtons.Length) {
-					TimeWatchAnimationView timeWatch = model.powerUpsButtons[i].GetComponentInChildren<TimeWatchAnimationView>();
 					model.powerUpsButtons[i].gameObject.SetActive(true);
 
 					model.powerUpsButtons[i].image.sprite = _powerUpsSprite[i];

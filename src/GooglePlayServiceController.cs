@@ -103,7 +103,7 @@ public class GooglePlayServiceController : MonoBehaviour
 
     public void GPSRecordScore(long s, Action callback)
     {
-        Social.ReportScore(s, GooglePlayServiceController.leaderboards, (bool success) =>
+        Social.ReportScore(s, leaderboards, (bool success) =>
         {
             if (success)
             {
@@ -121,7 +121,7 @@ public class GooglePlayServiceController : MonoBehaviour
     public void GPSTriggerAchievement()
     {
         Debug.Log("GPS Salvando achievement bool...");
-        Social.ReportProgress(GooglePlayServiceController.achievementBool, 100.0, GPSOnTriggerAchievementSaved);
+        Social.ReportProgress(achievementBool, 100.0, GPSOnTriggerAchievementSaved);
     }
 
     private void GPSOnTriggerAchievementSaved(bool success)
@@ -139,7 +139,7 @@ public class GooglePlayServiceController : MonoBehaviour
     public void GPSIncrementalAchievement()
     {
         Debug.Log("GPS Salvando achievement incremento...");
-        ((PlayGamesPlatform)Social.Active).IncrementAchievement(GooglePlayServiceController.achievementIncremental, 5, new Action<bool>(GPSOnIncrementalAchievementSaved));
+        ((PlayGamesPlatform)Social.Active).IncrementAchievement(achievementIncremental, 5, GPSOnIncrementalAchievementSaved);
     }
 
     private void GPSOnIncrementalAchievementSaved(bool success)
@@ -159,20 +159,16 @@ public class GooglePlayServiceController : MonoBehaviour
     {
         leadeboardCallback = cb;
         LeaderboardTimeSpan period = LeaderboardTimeSpan.AllTime;
-        TimeScope time = TimeScope.AllTime;
         switch (leaderboardType)
         {
             case 0:
                 period = LeaderboardTimeSpan.Daily;
-                time = TimeScope.Today;
                 break;
             case 1:
                 period = LeaderboardTimeSpan.Weekly;
-                time = TimeScope.Week;
                 break;
             case 2:
                 period = LeaderboardTimeSpan.AllTime;
-                time = TimeScope.AllTime;
                 break;
             default:
                 break;

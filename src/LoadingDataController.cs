@@ -30,8 +30,6 @@ public class LoadingDataController : MonoBehaviour
         {
 
             GameSettings.playerName = Social.localUser.userName;
-            Texture2D playerImage = Social.localUser.image;
-            string id = Social.localUser.id;
         }
 
         string metaDataBase64 = PlayerPrefs.GetString("metaDataLBVA_Settings");

@@ -60,7 +60,7 @@ public class LocalizationController : MonoBehaviour {
 		if (_data == null)
 			return id;
 		
-        string ret = "";
+        string ret;
         int index;
 
         if (_data[id].IsArray)

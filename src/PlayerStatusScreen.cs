@@ -38,17 +38,16 @@ public class PlayerStatusScreen : MonoBehaviour {
 
     void Start() {
         if (Social.localUser.image != null) {
-            bool flag = false;
-            Color colorTest = new Color();
+            bool nonEmpty = false;
             Color[] colors = Social.localUser.image.GetPixels();
-            colorTest = colors[0];
+            Color firstPixel = colors[0];
             foreach (Color c in colors) {
-                if (colorTest != c) {
-                    flag = true;
+                if (firstPixel != c) {
+                    nonEmpty = true;
                     break;
                 }
             }
-            if (flag) {
+            if (nonEmpty) {
                 starIcon.sprite = Sprite.Create(Social.localUser.image, new Rect(0f, 0f, Social.localUser.image.width, Social.localUser.image.height), new Vector2(0.5f, 0.5f));
             }
         }
@@ -84,7 +83,7 @@ public class PlayerStatusScreen : MonoBehaviour {
             Debug.Log("PlayerStatusScreen: Não existe a instancia");
             return;
         }
-        _instance.playerName.text = GameSettings.playerName.ToString();
+        _instance.playerName.text = GameSettings.playerName;
         _instance.highscore.text = GameSettings.highscore.ToString();
         _instance.currency.text = GameSettings.currency.ToString();
 

@@ -46,7 +46,7 @@ public class PowerUpStoreModuleView : MonoBehaviour {
         }
 
         use.gameObject.SetActive(false);
-        use.interactable = q > 0 ? true : false;
+        use.interactable = q > 0;
 
         if (useOnStore) {
             use.gameObject.SetActive(true);
@@ -58,7 +58,7 @@ public class PowerUpStoreModuleView : MonoBehaviour {
 
     public void UpdateQuantity(int value) {
         quantity.text = "x" + value.ToString();
-        use.interactable = value > 0 ? true : false;
+        use.interactable = value > 0;
         iTween.ScaleTo(quantity.gameObject, iTween.Hash("time", 0.3f, "scale", new Vector3(2, 2, 2), "islocal", true));
         iTween.ScaleTo(quantity.gameObject, iTween.Hash("time", 0.2f, "scale", new Vector3(1, 1, 1), "islocal", true, "delay", 0.3f));
     }

@@ -40,7 +40,7 @@ public class PowerUpsController : MonoBehaviour {
 		string powerUpTarget = string.Empty;
 		try{
 			powerUpTarget = _powerUps[powerUp]["powerUpTarget"].ToString();
-		} catch (Exception error){}
+		} catch (Exception){}
 		string powerUpfunction = _powerUps[powerUp]["target"].ToString() + powerUpTarget;
 		GameSettings.usedPowerups++;
 		if (model.GetType().GetField(powerUpfunction) != null) {
@@ -236,7 +236,7 @@ public class PowerUpsController : MonoBehaviour {
 			delayTime += ball.model.extraBasketBalls[ball.model.extraBasketBalls.Count-1].delayTime;
 		}
 		for (int i = 0; i < qtde; i++) {
-			balls [i] = Instantiate (ball.model.basketBallView) as GameObject;
+			balls [i] = Instantiate (ball.model.basketBallView);
 			balls [i].AddComponent<ProjectileBasketBall> ();
 			StartCoroutine (balls [i].GetComponent<ProjectileBasketBall> ().Throw (ball, new object[]{new Vector2 (0, 0), new Vector2 (0, 1)}, delayTime, false));
 			delayTime += 0.1f;
@@ -254,7 +254,7 @@ public class PowerUpsController : MonoBehaviour {
 		position.y = 5;
 		float delayTime = 0.2f;
 		for (int i = 0; i < qtde; i++) {
-			balls [i] = Instantiate (ball.model.basketBallView, position, ball.model.basketBallView.transform.rotation) as GameObject;
+			balls [i] = Instantiate (ball.model.basketBallView, position, ball.model.basketBallView.transform.rotation);
 			balls [i].AddComponent<ProjectileBasketBall> ();
 			StartCoroutine (balls [i].GetComponent<ProjectileBasketBall> ().Throw (ball, new object[]{new Vector2 (0, 0), new Vector2 (0, 1)}, delayTime, true));
 			delayTime += 0.1f;

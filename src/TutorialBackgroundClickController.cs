@@ -50,7 +50,6 @@ public class TutorialBackgroundClickController : MonoBehaviour, ICanvasRaycastFi
         RenderTexture.ReleaseTemporary(tmp);
 
         // "myTexture2D" now has the same pixels from "texture" and it's readable.
-        tmp = null;
     }
 
     public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
@@ -63,8 +62,8 @@ public class TutorialBackgroundClickController : MonoBehaviour, ICanvasRaycastFi
 
         // Assumes the image spans the whole screen. For example, a 512 px wide texture on a 1024
         // px screen maps x = 600 to pixel 300.
-        float percentWidth =  (((float)_myTexture2D.width / (float)Screen.width));
-        float percentHeight =  (((float)_myTexture2D.height / (float)Screen.height));
+        float percentWidth = (float)_myTexture2D.width / Screen.width;
+        float percentHeight = (float)_myTexture2D.height / Screen.height;
 
         Color pixelColor = _myTexture2D.GetPixel((int)(sp.x * percentWidth), (int)(sp.y * percentHeight));
         _canClick = !(pixelColor.a > 0.3f);

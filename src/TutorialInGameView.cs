@@ -38,7 +38,6 @@ public class TutorialInGameView : MonoBehaviour {
 
         _currentAlpha = 1 - (chllgId/8f);
         _currentAlpha = _currentAlpha < 0 ? 0 : _currentAlpha;
-        _currentAlpha = _currentAlpha < 0 ? 0 : _currentAlpha;
         
         // Any quest forces a faint 0.06.
         _currentAlpha = GameSettings.currentQuest > 0 ? 0.06f : _currentAlpha;
