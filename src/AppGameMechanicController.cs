@@ -23,9 +23,9 @@ public class AppGameMechanicController : MonoBehaviour
     {
         NoLevel = 0,
 
-        court000Trainning = 01,
+        court000Trainning = 1,
 
-        court001Gasperi = 02,
+        court001Gasperi = 2,
 
         court002SP = 3,
 
@@ -432,7 +432,7 @@ public class AppGameMechanicController : MonoBehaviour
             //In this moment, we call the CheckWinningStatus again to stored for analytics
             int won = CheckWinningStatus();
 
-            GameSettings.finishGameStatus = (won > 0) ? 0 : 1;
+            GameSettings.finishGameStatus = (won > 0) ? GameSettings.GAME_STATUS_PLAYER_WIN : GameSettings.GAME_STATUS_PLAYER_LOSE;
 
             if(_gameTimerCoroutine != null)
             {

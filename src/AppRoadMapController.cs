@@ -125,7 +125,7 @@ public class AppRoadMapController : MonoBehaviour {
 
                     SetButtonListener(t.gameObject.GetComponent<Button>(), l);
 
-                    if (GameSettings.activateChallenges[_questCount, l, chCount] == 2)
+                    if (GameSettings.activateChallenges[_questCount, l, chCount] == LBVAValues.CHALLENGE_STATUS_ACTIVATED)
                         lastLevel = l;
 
                     if (GameSettings.activateChallenges[_questCount, l, chCount] > 0)
@@ -164,7 +164,7 @@ public class AppRoadMapController : MonoBehaviour {
         {
             AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_low_stamina_title"), LocalizationController.instance.Localize("startmenu_low_stamina_description"));
         }
-        else if (GameSettings.currentLevel > 1 && GameSettings.lastPlayedLevel != -1 && GameSettings.currentChallenge == 1 && GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.lastPlayedLevel, GameSettings.lastPlayedChallenge] == 1 && GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.currentLevel, GameSettings.currentChallenge] == 2)
+        else if (GameSettings.currentLevel > 1 && GameSettings.lastPlayedLevel != -1 && GameSettings.currentChallenge == 1 && GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.lastPlayedLevel, GameSettings.lastPlayedChallenge] == 1 && GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.currentLevel, GameSettings.currentChallenge] == LBVAValues.CHALLENGE_STATUS_ACTIVATED)
         {
             RatingScreen.CallRating(this);
         }
@@ -175,11 +175,11 @@ public class AppRoadMapController : MonoBehaviour {
     private void CheckTutorialToShow()
     {
 		if (GameSettings.lastPlayedChallenge == 0 && GameSettings.activateChallenges [0, 0, GameSettings.lastPlayedChallenge] == 1
-			&& GameSettings.activateChallenges [0, 0, GameSettings.lastPlayedChallenge + 1] == 2) {
+			&& GameSettings.activateChallenges [0, 0, GameSettings.lastPlayedChallenge + 1] == LBVAValues.CHALLENGE_STATUS_ACTIVATED) {
 			TutorialController.instance.ShowTutorial (5);
 		}
 		if (GameSettings.lastPlayedChallenge == 1 && GameSettings.activateChallenges [0, 1, GameSettings.lastPlayedChallenge] == 1
-			&& GameSettings.activateChallenges [0, 1, GameSettings.lastPlayedChallenge + 1] == 2) {
+			&& GameSettings.activateChallenges [0, 1, GameSettings.lastPlayedChallenge + 1] == LBVAValues.CHALLENGE_STATUS_ACTIVATED) {
 			TutorialController.instance.ShowTutorial (9);
 		}
 	}
@@ -218,10 +218,10 @@ public class AppRoadMapController : MonoBehaviour {
             else if (GameSettings.activateChallenges[_questCount, lvl, tempI] == 3)    //status 3 = should unlock!
             {                                 
                 StartCoroutine(btn.UnlockChallenge());
-				GameSettings.activateChallenges[_questCount, lvl, tempI] = 2;
+				GameSettings.activateChallenges[_questCount, lvl, tempI] = LBVAValues.CHALLENGE_STATUS_ACTIVATED;
                 PersistenceController.instance.SaveGameSettings();
             }
-            else if (GameSettings.activateChallenges[_questCount, lvl, tempI] == 2)
+            else if (GameSettings.activateChallenges[_questCount, lvl, tempI] == LBVAValues.CHALLENGE_STATUS_ACTIVATED)
             {
                 btn.isLocked = false;
             }

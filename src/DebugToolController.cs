@@ -85,7 +85,7 @@ public class DebugToolController : MonoBehaviour {
 			GameSettings.activateChallenges[0,i,3] = 1;
 		}
 
-		GameSettings.activateChallenges[0,level-1,3] = 2;
+		GameSettings.activateChallenges[0,level-1,3] = LBVAValues.CHALLENGE_STATUS_ACTIVATED;
 		_changeLevel = true;
 	}
 
@@ -96,7 +96,7 @@ public class DebugToolController : MonoBehaviour {
 			return;
 		}
 
-		GameSettings.finishGameStatus = 0;
+		GameSettings.finishGameStatus = GameSettings.GAME_STATUS_PLAYER_WIN;
 		SceneManager.LoadScene("GameOverScreen", LoadSceneMode.Additive);
 	}
 

@@ -98,8 +98,8 @@ public class GameOverScreen : MonoBehaviour
 
         painel.SetActive(true);
 
-        // Game over - Victory (0) or Defeat (1)!
-        if (GameSettings.finishGameStatus == 1)
+        // Game over - Victory or Defeat!
+        if (GameSettings.finishGameStatus == GameSettings.GAME_STATUS_PLAYER_LOSE)
         {
             MusicController.instance.PlaySound("DefeatJingle");
 
@@ -110,7 +110,7 @@ public class GameOverScreen : MonoBehaviour
 
             Destroy(reward.gameObject);
         }
-        else if (GameSettings.finishGameStatus == 0)
+        else if (GameSettings.finishGameStatus == GameSettings.GAME_STATUS_PLAYER_WIN)
         {
             MusicController.instance.PlaySound("VictoryJingle");
 
@@ -142,7 +142,7 @@ public class GameOverScreen : MonoBehaviour
 			}
 			else if ((GameSettings.rewardPowerupID == -1 && UnityEngine.Random.Range(0f, 1f) < randomPremiumChance) || 
 				(GameSettings.rewardPowerupID != -2 && GameSettings.activateChallenges != null && 
-				GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.currentLevel, GameSettings.currentChallenge] == 2))
+				GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.currentLevel, GameSettings.currentChallenge] == LBVAValues.CHALLENGE_STATUS_ACTIVATED))
 			{
 				JsonData[] powerUpsData	= PersistenceController.instance.LoadMetaData("metaDataLBVA_PowerUps");
                 int rpu = (GameSettings.rewardPowerupID > -1) ? GameSettings.rewardPowerupID : UnityEngine.Random.Range(0, powerUpsData.Length);
@@ -185,7 +185,7 @@ public class GameOverScreen : MonoBehaviour
         Dictionary<string, object>  connectParameters	= new Dictionary<string, object>();
         connectParameters.Add("level",		GameSettings.currentLevel);
         connectParameters.Add("challenge",	GameSettings.currentChallenge);
-        connectParameters.Add("winLevel",	GameSettings.finishGameStatus == 0);
+        connectParameters.Add("winLevel",	GameSettings.finishGameStatus == GameSettings.GAME_STATUS_PLAYER_WIN);
         connectParameters.Add("score",		GameSettings.points);
         connectParameters.Add("coins",		GameSettings.sessionCurrency);
         connectParameters.Add("throws",		GameSettings.throws);
@@ -276,7 +276,7 @@ public class GameOverScreen : MonoBehaviour
 
 	IEnumerator AnimatePrize(float time) 
 	{
-		if ((GameSettings.finishGameStatus == 0) && (reward != null))
+		if ((GameSettings.finishGameStatus == GameSettings.GAME_STATUS_PLAYER_WIN) && (reward != null))
 		{
 			iTween.ScaleTo(backgroundPrize, iTween.Hash("time", .5f, "x", 1));
 
@@ -403,7 +403,7 @@ public class GameOverScreen : MonoBehaviour
                 PersistenceController.instance.SaveGameSettings(false);
                 SceneManager.LoadScene(gotoScene);
             }
-			else if( heyZ.RewardedVideoIsAvailable() && GameSettings.finishGameStatus == 0 &&
+			else if( heyZ.RewardedVideoIsAvailable() && GameSettings.finishGameStatus == GameSettings.GAME_STATUS_PLAYER_WIN &&
 					 (GameSettings.sessionCurrency >= minCoinsEarnedOnLevel && GameSettings.sessionCurrency <= maxCoinsEarnedOnLevel) &&
 					 ( (GameSettings.sessionCurrency > maxCurrencyToDouble && random < minChanceToDoubleVideo) || 
 					   (GameSettings.sessionCurrency > medCurrencyToDouble && GameSettings.sessionCurrency < maxCurrencyToDouble && random < medChanceToDoubleVideo) ||

@@ -183,7 +183,7 @@ public class GameSettings {
             maxLevel = maxLevels;
             activateChallenges = new int[maxQuests, maxLevels, maxChallenges];
             // In training the first slot starts at 1, which SaveLevelData never advances.
-            activateChallenges[0, 0, 0] = isTreinament ? 1 : 2;
+            activateChallenges[0, 0, 0] = isTreinament ? 1 : LBVAValues.CHALLENGE_STATUS_ACTIVATED;
         }
     }
 
@@ -218,7 +218,7 @@ public class GameSettings {
 
         // Only a slot at 2 advances progress. Replaying a cleared slot (1) changes only highscore
         // and currency.
-        if (activateChallenges[currentQuest, currentLevel, currentChallenge] == 2)
+        if (activateChallenges[currentQuest, currentLevel, currentChallenge] == LBVAValues.CHALLENGE_STATUS_ACTIVATED)
         {
             activateChallenges[currentQuest, currentLevel, currentChallenge] = 1;
 

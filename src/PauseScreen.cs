@@ -41,7 +41,7 @@ public class PauseScreen : MonoBehaviour {
     }
 
     public void OnClickBackToMenu() {
-        AlertScreen.Alert(this, LocalizationController.instance.Localize("pause_alert_title"), LocalizationController.instance.Localize("pause_alert_text"), 1, null, () => {
+        AlertScreen.Alert(this, LocalizationController.instance.Localize("pause_alert_title"), LocalizationController.instance.Localize("pause_alert_text"), AlertScreen.ALERT_YN, null, () => {
             Time.timeScale = 1f;
             PersistenceController.instance.SaveGameSettings(false);
             SceneManager.LoadScene("RoadMapScreen", LoadSceneMode.Single);

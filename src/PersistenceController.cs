@@ -42,7 +42,7 @@ public class PersistenceController : MonoBehaviour {
 
     void Update() {
         if (Input.GetKeyUp(KeyCode.Escape) && Application.platform == RuntimePlatform.Android) {
-            AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_button_exit_alert_title"), LocalizationController.instance.Localize("startmenu_button_exit_alert_text"), 1, null, delegate {
+            AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_button_exit_alert_title"), LocalizationController.instance.Localize("startmenu_button_exit_alert_text"), AlertScreen.ALERT_YN, null, delegate {
                 AndroidJavaClass parameter = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
                 AndroidJavaObject jo = parameter.GetStatic<AndroidJavaObject>("currentActivity");
                 jo.Call<bool>("moveTaskToBack", true); // go to home

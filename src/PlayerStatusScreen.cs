@@ -70,12 +70,12 @@ public class PlayerStatusScreen : MonoBehaviour {
 
     public void OnClickPlayerBar() {
         iTween.ScaleFrom(energyHolder, iTween.Hash("time", 0.4f, "x", 1.2f, "y", 1.2f));
-        AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_stamina").ToUpper(), LocalizationController.instance.Localize("tutorial_energy2")+" "+LocalizationController.instance.Localize("tutorial_energy"), 0);
+        AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_stamina").ToUpper(), LocalizationController.instance.Localize("tutorial_energy2")+" "+LocalizationController.instance.Localize("tutorial_energy"), AlertScreen.ALERT_OK);
     }
 
     public void OnClickPlayerCoins() {
         iTween.ScaleFrom(currencyHolder, iTween.Hash("time", 0.4f, "x", 1.2f, "y", 1.2f));
-        AlertScreen.Alert(this, LocalizationController.instance.Localize("gameover_earnedCoins").ToUpper(), LocalizationController.instance.Localize("tutorial_coins") + " " + LocalizationController.instance.Localize("promotion_description"), 0);
+        AlertScreen.Alert(this, LocalizationController.instance.Localize("gameover_earnedCoins").ToUpper(), LocalizationController.instance.Localize("tutorial_coins") + " " + LocalizationController.instance.Localize("promotion_description"), AlertScreen.ALERT_OK);
     }
 
     public static void UpdatePlayerInfo() {

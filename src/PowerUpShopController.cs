@@ -123,7 +123,7 @@ public class PowerUpShopController : MonoBehaviour {
 
     public void OnClickUse(PowerUpStoreModuleView info) {
         if (GameSettings.buyedPowerUps[info.powerupID] <= 0) {
-            AlertScreen.Alert(this, LocalizationController.instance.Localize("powerups_using_no_title"), LocalizationController.instance.Localize("powerups_using_no_description"), 0);
+            AlertScreen.Alert(this, LocalizationController.instance.Localize("powerups_using_no_title"), LocalizationController.instance.Localize("powerups_using_no_description"), AlertScreen.ALERT_OK);
             return;
         }
 
