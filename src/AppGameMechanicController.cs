@@ -16,7 +16,7 @@ using LitJson;
 public class AppGameMechanicController : MonoBehaviour
 {
     //JSON
-    private LitJson.JsonData[] _powerUpsData;
+    private JsonData[] _powerUpsData;
 
     //Development Only
     private enum Level
@@ -114,8 +114,8 @@ public class AppGameMechanicController : MonoBehaviour
 
         yield return StartCoroutine(request);
 
-        LitJson.JsonData[] ballData = PersistenceController.instance.LoadMetaData("metaDataLBVA_Balls");
-        LitJson.JsonData playerBallData = ballData[GameSettings.currentBall];
+        JsonData[] ballData = PersistenceController.instance.LoadMetaData("metaDataLBVA_Balls");
+        JsonData playerBallData = ballData[GameSettings.currentBall];
 
 
         string material = playerBallData["materialName"].ToString();
@@ -137,19 +137,19 @@ public class AppGameMechanicController : MonoBehaviour
         model.playerBall.stamina = 80;
 
         //HACK to activate particle effect of ball
-        Transform bt = model.playerBall.model.basketBallView.transform;
-        Transform btfx = bt.FindChild("fx_" + playerBallData["iconName"].ToString());
-        if (btfx != null)
+        Transform ballTransform = model.playerBall.model.basketBallView.transform;
+        Transform ballFx = ballTransform.FindChild("fx_" + playerBallData["iconName"].ToString());
+        if (ballFx != null)
         {
-            btfx.gameObject.SetActive(true);
-            btfx.GetComponent<ParticleSystem>().Play();
+            ballFx.gameObject.SetActive(true);
+            ballFx.GetComponent<ParticleSystem>().Play();
         }
 
         //Instantiate opponent prefabs
         if (GameSettings.haveOpponent) {
-            playerBallData = ballData[GameSettings.opponentBallID];
+            JsonData opponentBallData = ballData[GameSettings.opponentBallID];
 
-            material = playerBallData["materialName"].ToString();
+            material = opponentBallData["materialName"].ToString();
 
             ballrequest = AssetBundleManager.LoadAssetAsync("balls-bundle", material, typeof(Material));
             if (ballrequest == null)
@@ -160,19 +160,19 @@ public class AppGameMechanicController : MonoBehaviour
             yield return StartCoroutine(ballrequest);
 
             model.opponentBall.model.basketBallView.GetComponent<MeshRenderer>().material = ballrequest.GetAsset<Material>();
-            model.opponentBall.SetGravity(float.Parse(playerBallData["velocidade"].ToString()));
-            model.opponentBall.model.forceXMultiplier = float.Parse(playerBallData["precisao"].ToString());
+            model.opponentBall.SetGravity(float.Parse(opponentBallData["velocidade"].ToString()));
+            model.opponentBall.model.forceXMultiplier = float.Parse(opponentBallData["precisao"].ToString());
             model.opponentBall.model.staminaCost = 0;
             model.IAInput.model.delayTime = GameSettings.opponentDelay;
             model.IAInput.model.randomXTrace = new Vector2(-GameSettings.opponentThrowHability, GameSettings.opponentThrowHability);
             
             //HACK to activate particle effect of ball
-            bt = model.opponentBall.model.basketBallView.transform;
-            btfx = bt.FindChild("fx_" + playerBallData["iconName"].ToString());
-            if (btfx != null)
+            ballTransform = model.opponentBall.model.basketBallView.transform;
+            ballFx = ballTransform.FindChild("fx_" + opponentBallData["iconName"].ToString());
+            if (ballFx != null)
             {
-                btfx.gameObject.SetActive(true);
-                btfx.GetComponent<ParticleSystem>().Play();
+                ballFx.gameObject.SetActive(true);
+                ballFx.GetComponent<ParticleSystem>().Play();
             }
 
             //Save Image to display

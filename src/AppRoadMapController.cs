@@ -27,10 +27,10 @@ public class AppRoadMapController : MonoBehaviour {
 
     IEnumerator Start()
     {
-        yield return StartCoroutine(InstantiateGameObjectAsync("quests-bundle", _jsonName));
+        yield return StartCoroutine(BuildMapAsync("quests-bundle", _jsonName));
     }
 
-    protected IEnumerator InstantiateGameObjectAsync(string assetBundleName, string assetName)
+    protected IEnumerator BuildMapAsync(string assetBundleName, string assetName)
     {
         MapMarkerView firstButton = null;
 
@@ -68,19 +68,17 @@ public class AppRoadMapController : MonoBehaviour {
         yield return StartCoroutine(request);
 
 
-        Texture2D prefab = request.GetAsset<Texture2D>();
-        if(prefab != null)
-            model.background.sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
+        Texture2D texture = request.GetAsset<Texture2D>();
+        if(texture != null)
+            model.background.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
 
 
-        float levelWidth = 0;
         int lastLevel = 0;
 
         for (int l = 0; l < _jsonManifest[_questCount]["levelsInfo"].Count; l++)
         {
-            Image mapModule = model.mapModulePrefab1;
-			RectTransform g1 = Instantiate(mapModule).GetComponent<RectTransform>();
+			RectTransform levelModule = Instantiate(model.mapModulePrefab1).GetComponent<RectTransform>();
 
             if (model.content.transform.childCount > 0)
             {
@@ -88,29 +86,28 @@ public class AppRoadMapController : MonoBehaviour {
                 RectTransform last = transf.GetComponent<RectTransform>();
 
                 var pos = last.anchoredPosition;
-                pos.y = g1.anchoredPosition.y;
+                pos.y = levelModule.anchoredPosition.y;
                 pos.x = last.anchoredPosition.x + last.rect.width;
 
-                levelWidth = last.rect.width;
                 _imageWidth = last.rect.width;
 
-                g1.anchoredPosition = pos;
+                levelModule.anchoredPosition = pos;
 
                 var size = model.content.GetComponent<RectTransform>().rect;
                 model.content.GetComponent<RectTransform>().sizeDelta = new Vector2(size.width + _imageWidth, size.height);
             }
 
-            g1.transform.SetParent(model.content.transform, false);
-            Transform currentLevel = g1.transform;
+            levelModule.SetParent(model.content.transform, false);
+            Transform currentLevel = levelModule;
 
             request = AssetBundles.AssetBundleManager.LoadAssetAsync(assetBundleName, _jsonManifest[_questCount]["levelsInfo"][l]["levelIcon"].str, typeof(Texture2D));
             if (request == null)
                 yield break;
             yield return StartCoroutine(request);
 
-            prefab = request.GetAsset<Texture2D>();
-            if (prefab != null)
-                currentLevel.FindChild("Icon").GetComponent<Image>().sprite = Sprite.Create(prefab, new Rect(0, 0, prefab.width, prefab.height), new Vector2(0.5f, 0.5f));
+            texture = request.GetAsset<Texture2D>();
+            if (texture != null)
+                currentLevel.FindChild("Icon").GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
             SetInfoButtonListener(currentLevel.FindChild("LevelInfo").GetComponent<Button>(), l);
 
@@ -186,17 +183,17 @@ public class AppRoadMapController : MonoBehaviour {
 
     public void UpdateLevelInfo(int lvl)
     {
-        string strTemp = _jsonManifest[_questCount]["levelsInfo"][lvl]["levelSubtitle"].str;
-        strTemp = LocalizationController.instance.Localize(strTemp);
+        string subtitle = _jsonManifest[_questCount]["levelsInfo"][lvl]["levelSubtitle"].str;
+        subtitle = LocalizationController.instance.Localize(subtitle);
 
-        strTemp = strTemp.Split('|')[0];
+        subtitle = subtitle.Split('|')[0];
 
-        model.levelText.text = strTemp;
+        model.levelText.text = subtitle;
     }
 
-    void SetInfoButtonListener(Button tempT, int lvl)
+    void SetInfoButtonListener(Button button, int lvl)
     {
-        tempT.onClick.AddListener(() =>
+        button.onClick.AddListener(() =>
         {
             JSONObject lvlInfo = _jsonManifest[_questCount]["levelsInfo"][lvl];
             AlertScreen.Alert(this, LocalizationController.instance.Localize(lvlInfo["levelName"].str),
@@ -205,35 +202,35 @@ public class AppRoadMapController : MonoBehaviour {
     }
 
 
-    void SetButtonListener(Button tempT, int lvl)
+    void SetButtonListener(Button button, int lvl)
     {
-        MapMarkerView btn = tempT.GetComponent<MapMarkerView>();
-        int tempI = int.Parse(tempT.gameObject.name.Substring(9)) - 1;
+        MapMarkerView btn = button.GetComponent<MapMarkerView>();
+        int challenge = int.Parse(button.gameObject.name.Substring(9)) - 1;
 
-		if (GameSettings.activateChallenges[_questCount, lvl, tempI] == 1)
+		if (GameSettings.activateChallenges[_questCount, lvl, challenge] == 1)
             {
                 btn.isLocked = false;
                 btn.isChecked = true;
             }
-            else if (GameSettings.activateChallenges[_questCount, lvl, tempI] == 3)    //status 3 = should unlock!
+            else if (GameSettings.activateChallenges[_questCount, lvl, challenge] == 3)    //status 3 = should unlock!
             {                                 
                 StartCoroutine(btn.UnlockChallenge());
-				GameSettings.activateChallenges[_questCount, lvl, tempI] = LBVAValues.CHALLENGE_STATUS_ACTIVATED;
+				GameSettings.activateChallenges[_questCount, lvl, challenge] = LBVAValues.CHALLENGE_STATUS_ACTIVATED;
                 PersistenceController.instance.SaveGameSettings();
             }
-            else if (GameSettings.activateChallenges[_questCount, lvl, tempI] == LBVAValues.CHALLENGE_STATUS_ACTIVATED)
+            else if (GameSettings.activateChallenges[_questCount, lvl, challenge] == LBVAValues.CHALLENGE_STATUS_ACTIVATED)
             {
                 btn.isLocked = false;
             }
         
 
-        tempT.onClick.AddListener(() =>
+        button.onClick.AddListener(() =>
         {
-            SetLevel(btn, lvl, tempI);
+            SetLevel(btn, lvl, challenge);
         });
     }
 
-    public void SetLevel(MapMarkerView btn, int lvl, int tempI)
+    public void SetLevel(MapMarkerView btn, int lvl, int challenge)
     {
         if (btn == null ||  !btn.isLocked)
         {
@@ -241,41 +238,41 @@ public class AppRoadMapController : MonoBehaviour {
 				btn.isSelected = true;
 			
             GameSettings.currentLevel = lvl;
-            GameSettings.currentChallenge = tempI;
-            JSONObject tempLevelInfo = _jsonManifest[_questCount]["levelsInfo"][lvl];
-            JSONObject tempChallengeInfo = tempLevelInfo["challenges"][tempI];
+            GameSettings.currentChallenge = challenge;
+            JSONObject levelInfo = _jsonManifest[_questCount]["levelsInfo"][lvl];
+            JSONObject challengeInfo = levelInfo["challenges"][challenge];
 
-            GameSettings.sceneAsset = tempLevelInfo["mainSceneAsset"].str;
-            string[] tempHQAsset = new string[tempLevelInfo["hqSceneAsset"].Count];
-            for (int i = 0; i < tempHQAsset.Length; i++)
+            GameSettings.sceneAsset = levelInfo["mainSceneAsset"].str;
+            string[] hqAssets = new string[levelInfo["hqSceneAsset"].Count];
+            for (int i = 0; i < hqAssets.Length; i++)
             {
-                tempHQAsset[i] = tempLevelInfo["hqSceneAsset"][i].str;
+                hqAssets[i] = levelInfo["hqSceneAsset"][i].str;
             }
-            GameSettings.hqAsset = tempHQAsset;
-            GameSettings.missionTitle = tempChallengeInfo.HasField("missionTitle") ? tempChallengeInfo["missionTitle"].str : "et_name";    
-            GameSettings.missionPic = tempChallengeInfo.HasField("missionPicture") ? tempChallengeInfo["missionPicture"].str : null;    
-            GameSettings.missionDescription = tempChallengeInfo["missionDescriptionID"].str;    
-            GameSettings.gameTimer = (int)tempChallengeInfo["gameTimer"].i;
-            GameSettings.difficultInitialRange = tempChallengeInfo["minDistanceOfBasket"].f;
-            GameSettings.difficultFinalRange = tempChallengeInfo["maxDistanceOfBasket"].f;
-			GameSettings.haveOpponent = tempChallengeInfo["haveOpponent"].b;
-			GameSettings.opponentBallID = (int) tempChallengeInfo["opponentBallID"].i;
-			GameSettings.opponentThrowHability = tempChallengeInfo["opponentThrowHability"].f;
-			GameSettings.opponentDelay = tempChallengeInfo["opponentDelay"].f;
-			GameSettings.opponentImage = tempChallengeInfo.HasField ("opponentImage") ? tempChallengeInfo ["opponentImage"].str : null;
+            GameSettings.hqAsset = hqAssets;
+            GameSettings.missionTitle = challengeInfo.HasField("missionTitle") ? challengeInfo["missionTitle"].str : "et_name";    
+            GameSettings.missionPic = challengeInfo.HasField("missionPicture") ? challengeInfo["missionPicture"].str : null;    
+            GameSettings.missionDescription = challengeInfo["missionDescriptionID"].str;    
+            GameSettings.gameTimer = (int)challengeInfo["gameTimer"].i;
+            GameSettings.difficultInitialRange = challengeInfo["minDistanceOfBasket"].f;
+            GameSettings.difficultFinalRange = challengeInfo["maxDistanceOfBasket"].f;
+			GameSettings.haveOpponent = challengeInfo["haveOpponent"].b;
+			GameSettings.opponentBallID = (int) challengeInfo["opponentBallID"].i;
+			GameSettings.opponentThrowHability = challengeInfo["opponentThrowHability"].f;
+			GameSettings.opponentDelay = challengeInfo["opponentDelay"].f;
+			GameSettings.opponentImage = challengeInfo.HasField ("opponentImage") ? challengeInfo ["opponentImage"].str : null;
 
-            GameSettings.initialPoints = (int) tempChallengeInfo["initialPoints"].i;
-            GameSettings.initialOpponentPoints = (int)tempChallengeInfo["initialOpponentPoints"].i;
-            GameSettings.initialBallBenefit = tempChallengeInfo.HasField("initialBallBenefit") ? tempChallengeInfo["initialBallBenefit"].f : 0;
+            GameSettings.initialPoints = (int) challengeInfo["initialPoints"].i;
+            GameSettings.initialOpponentPoints = (int)challengeInfo["initialOpponentPoints"].i;
+            GameSettings.initialBallBenefit = challengeInfo.HasField("initialBallBenefit") ? challengeInfo["initialBallBenefit"].f : 0;
 
-            GameSettings.objectiveWinOpponent = tempChallengeInfo["objectiveWinOpponent"].b;
-            GameSettings.objectivePoints = (int)tempChallengeInfo["objectivePoints"].i;
-			GameSettings.objectiveSequence = (int) tempChallengeInfo["objectiveSequence"].i;
-            GameSettings.objectivePowerUps = (int)tempChallengeInfo["objectivePowerUps"].i;
-            GameSettings.objectiveDifference = tempChallengeInfo.HasField("objectiveDifference") ? (int)tempChallengeInfo["objectiveDifference"].i : 0;
+            GameSettings.objectiveWinOpponent = challengeInfo["objectiveWinOpponent"].b;
+            GameSettings.objectivePoints = (int)challengeInfo["objectivePoints"].i;
+			GameSettings.objectiveSequence = (int) challengeInfo["objectiveSequence"].i;
+            GameSettings.objectivePowerUps = (int)challengeInfo["objectivePowerUps"].i;
+            GameSettings.objectiveDifference = challengeInfo.HasField("objectiveDifference") ? (int)challengeInfo["objectiveDifference"].i : 0;
 
-			GameSettings.rewardBallID = (int) tempChallengeInfo["rewardBallID"].i;
-			GameSettings.rewardPowerupID = (int) tempChallengeInfo["rewardPowerupID"].i;              
+			GameSettings.rewardBallID = (int) challengeInfo["rewardBallID"].i;
+			GameSettings.rewardPowerupID = (int) challengeInfo["rewardPowerupID"].i;              
 
 			OnClickPlay();
 			MusicController.instance.PlaySound("Ok", false);
@@ -293,17 +290,17 @@ public class AppRoadMapController : MonoBehaviour {
         model.fadeFX.FadeIn(() =>
         {
             int challengeToShowHQ = -1;
-            JSONObject ltempHQShow = _jsonManifest[_questCount]["levelsInfo"][GameSettings.currentLevel]["hqShowInChallenge"];
-            if (GameSettings.currentChallenge < ltempHQShow.Count)
+            JSONObject hqShowInChallenge = _jsonManifest[_questCount]["levelsInfo"][GameSettings.currentLevel]["hqShowInChallenge"];
+            if (GameSettings.currentChallenge < hqShowInChallenge.Count)
             {
-                challengeToShowHQ = (int)ltempHQShow[GameSettings.currentChallenge].i;
+                challengeToShowHQ = (int)hqShowInChallenge[GameSettings.currentChallenge].i;
                 GameSettings.pageCount = challengeToShowHQ;
             }
             
             if (!GameSettings.isTreinament && GameSettings.currentChallenge == challengeToShowHQ)
-                UnityEngine.SceneManagement.SceneManager.LoadScene("HQStory", LoadSceneMode.Single);
+                SceneManager.LoadScene("HQStory", LoadSceneMode.Single);
             else
-                UnityEngine.SceneManagement.SceneManager.LoadScene("CoreLoopGame", LoadSceneMode.Single);
+                SceneManager.LoadScene("CoreLoopGame", LoadSceneMode.Single);
 
             GameSettings.lastPlayedLevel = GameSettings.currentLevel;
 
@@ -319,14 +316,14 @@ public class AppRoadMapController : MonoBehaviour {
 		{
 	        PlayerStatusScreen.instance.ClearPlayerStatus();
 
-	        UnityEngine.SceneManagement.SceneManager.LoadScene("StartMenuScreen", LoadSceneMode.Single);
+	        SceneManager.LoadScene("StartMenuScreen", LoadSceneMode.Single);
 		});
     }
 
     public void OnClickStore()
     {   
         MusicController.instance.PlaySound("Ok", false);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("EquipAndShopScreen", LoadSceneMode.Additive);
+        SceneManager.LoadScene("EquipAndShopScreen", LoadSceneMode.Additive);
     }
 
 	public void OnClickFacebookConnect() {

@@ -121,11 +121,11 @@ public class GameOverScreen : MonoBehaviour
 			{
 				JsonData[] ballsData	= PersistenceController.instance.LoadMetaData("metaDataLBVA_Balls");
 
-                string AssetBundleName = "balls-bundle";
+                string assetBundleName = "balls-bundle";
                 string prizeBall = ballsData[GameSettings.rewardBallID]["iconName"].ToString();
 
                 // Load asset from assetBundle.
-                AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(AssetBundleName, prizeBall, typeof(Texture2D));
+                AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, prizeBall, typeof(Texture2D));
                 if (request != null)
                 {
                     yield return StartCoroutine(request);
@@ -145,24 +145,24 @@ public class GameOverScreen : MonoBehaviour
 				GameSettings.activateChallenges[GameSettings.currentQuest, GameSettings.currentLevel, GameSettings.currentChallenge] == LBVAValues.CHALLENGE_STATUS_ACTIVATED))
 			{
 				JsonData[] powerUpsData	= PersistenceController.instance.LoadMetaData("metaDataLBVA_PowerUps");
-                int rpu = (GameSettings.rewardPowerupID > -1) ? GameSettings.rewardPowerupID : UnityEngine.Random.Range(0, powerUpsData.Length);
+                int rewardPowerUp = (GameSettings.rewardPowerupID > -1) ? GameSettings.rewardPowerupID : UnityEngine.Random.Range(0, powerUpsData.Length);
 
-                string AssetBundleName = "powerups-bundle";
-                string prizePU = powerUpsData[rpu]["iconNameShop"].ToString();
+                string assetBundleName = "powerups-bundle";
+                string prizePU = powerUpsData[rewardPowerUp]["iconNameShop"].ToString();
 
                 // Load asset from assetBundle.
-                AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(AssetBundleName, prizePU, typeof(Texture2D));
+                AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, prizePU, typeof(Texture2D));
                 if (request != null)
                 {
                     yield return StartCoroutine(request);
 
-                    Texture2D ballIcon = request.GetAsset<Texture2D>();
+                    Texture2D powerUpIcon = request.GetAsset<Texture2D>();
 
-                    reward.GetComponentInChildren<Image>().sprite	= Sprite.Create(ballIcon, new Rect(0.0f, 0.0f, ballIcon.width, ballIcon.height), new Vector2(.5f,.5f));
+                    reward.GetComponentInChildren<Image>().sprite	= Sprite.Create(powerUpIcon, new Rect(0.0f, 0.0f, powerUpIcon.width, powerUpIcon.height), new Vector2(.5f,.5f));
                 }
-                reward.transform.FindChild("PremiumTitle").GetComponentInChildren<Text>().text			= LocalizationController.instance.Localize(powerUpsData[rpu]["localizationNameID"].ToString());
+                reward.transform.FindChild("PremiumTitle").GetComponentInChildren<Text>().text			= LocalizationController.instance.Localize(powerUpsData[rewardPowerUp]["localizationNameID"].ToString());
 
-				GameSettings.buyedPowerUps[rpu]++;
+				GameSettings.buyedPowerUps[rewardPowerUp]++;
 				
 				Destroy(advice.gameObject);
 			}
@@ -181,18 +181,18 @@ public class GameOverScreen : MonoBehaviour
         coinsEarned.text	= "0";
 
         //  ANALYTICS
-        string connectValue								= "challengeSessionStatistics";
-        Dictionary<string, object>  connectParameters	= new Dictionary<string, object>();
-        connectParameters.Add("level",		GameSettings.currentLevel);
-        connectParameters.Add("challenge",	GameSettings.currentChallenge);
-        connectParameters.Add("winLevel",	GameSettings.finishGameStatus == GameSettings.GAME_STATUS_PLAYER_WIN);
-        connectParameters.Add("score",		GameSettings.points);
-        connectParameters.Add("coins",		GameSettings.sessionCurrency);
-        connectParameters.Add("throws",		GameSettings.throws);
-        connectParameters.Add("hitThrows",	GameSettings.hitThrows);
-        connectParameters.Add("points",		GameSettings.points);
-        connectParameters.Add("maxCombos",	GameSettings.maxCombos);
-        Analytics.CustomEvent(connectValue, connectParameters);
+        string customEvent								= "challengeSessionStatistics";
+        Dictionary<string, object>  eventData	= new Dictionary<string, object>();
+        eventData.Add("level",		GameSettings.currentLevel);
+        eventData.Add("challenge",	GameSettings.currentChallenge);
+        eventData.Add("winLevel",	GameSettings.finishGameStatus == GameSettings.GAME_STATUS_PLAYER_WIN);
+        eventData.Add("score",		GameSettings.points);
+        eventData.Add("coins",		GameSettings.sessionCurrency);
+        eventData.Add("throws",		GameSettings.throws);
+        eventData.Add("hitThrows",	GameSettings.hitThrows);
+        eventData.Add("points",		GameSettings.points);
+        eventData.Add("maxCombos",	GameSettings.maxCombos);
+        Analytics.CustomEvent(customEvent, eventData);
 
 		_moneyValue = GameSettings.sessionCurrency;
 
@@ -251,27 +251,27 @@ public class GameOverScreen : MonoBehaviour
 
 	void AnimateStatistics() 
 	{
-		float tempTime	= 0.3f;
-		float tempDelay	= 0.15f;
+		float animationTime	= 0.3f;
+		float animationDelay	= 0.15f;
 
-		iTween.MoveFrom(statisticsTxt.gameObject, iTween.Hash("time", tempTime, "delay", tempDelay, "x", (statisticsTxt.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
-		statisticsTxt.CrossFadeAlpha(1, tempTime, false);
+		iTween.MoveFrom(statisticsTxt.gameObject, iTween.Hash("time", animationTime, "delay", animationDelay, "x", (statisticsTxt.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
+		statisticsTxt.CrossFadeAlpha(1, animationTime, false);
 
         
 
-        iTween.MoveFrom(pointsCountGO.gameObject, iTween.Hash("time", tempTime, "delay", tempDelay, "x", (pointsCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
-        StartCoroutine(FadeStatistic(pointsCountGO, tempTime, tempDelay, 1));
+        iTween.MoveFrom(pointsCountGO.gameObject, iTween.Hash("time", animationTime, "delay", animationDelay, "x", (pointsCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
+        StartCoroutine(FadeStatistic(pointsCountGO, animationTime, animationDelay, 1));
 
-        iTween.MoveFrom(throwsCountGO.gameObject, iTween.Hash("time", tempTime, "delay", tempDelay * 2, "x", (throwsCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
-        StartCoroutine(FadeStatistic(throwsCountGO, tempTime, (tempDelay * 2), 1));
+        iTween.MoveFrom(throwsCountGO.gameObject, iTween.Hash("time", animationTime, "delay", animationDelay * 2, "x", (throwsCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
+        StartCoroutine(FadeStatistic(throwsCountGO, animationTime, (animationDelay * 2), 1));
 
-        iTween.MoveFrom(hitThrowsCountGO.gameObject, iTween.Hash("time", tempTime, "delay", tempDelay * 3, "x", (hitThrowsCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
-        StartCoroutine(FadeStatistic(hitThrowsCountGO, tempTime, (tempDelay * 3), 1));
+        iTween.MoveFrom(hitThrowsCountGO.gameObject, iTween.Hash("time", animationTime, "delay", animationDelay * 3, "x", (hitThrowsCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
+        StartCoroutine(FadeStatistic(hitThrowsCountGO, animationTime, (animationDelay * 3), 1));
 
-        iTween.MoveFrom(maxCombosCountGO.gameObject, iTween.Hash("time", tempTime, "delay", tempDelay * 4, "x", (maxCombosCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
-        StartCoroutine(FadeStatistic(maxCombosCountGO, tempTime, (tempDelay * 4), 1));
+        iTween.MoveFrom(maxCombosCountGO.gameObject, iTween.Hash("time", animationTime, "delay", animationDelay * 4, "x", (maxCombosCountGO.transform.position.x - 50), "easeType", iTween.EaseType.easeOutCubic));
+        StartCoroutine(FadeStatistic(maxCombosCountGO, animationTime, (animationDelay * 4), 1));
 
-		StartCoroutine(AnimatePrize(tempTime + (tempDelay * 4)));
+		StartCoroutine(AnimatePrize(animationTime + (animationDelay * 4)));
 	}
 
 	IEnumerator AnimatePrize(float time) 
@@ -295,11 +295,11 @@ public class GameOverScreen : MonoBehaviour
 		}
 	}
 
-	IEnumerator FadeStatistic(GameObject sta, float time, float delay, float alpha)
+	IEnumerator FadeStatistic(GameObject statistic, float time, float delay, float alpha)
 	{
 		yield return new WaitForSeconds(delay);
 
-		Transform[] allchildren	= sta.transform.GetComponentsInChildren<Transform>();
+		Transform[] allchildren	= statistic.transform.GetComponentsInChildren<Transform>();
 
 		foreach (Transform child in allchildren) 
 		{
@@ -347,12 +347,12 @@ public class GameOverScreen : MonoBehaviour
             GameSettings.gotoFirstLevelImmediatly       = false;
             GameSettings.sessionCount++;
             
-            DateTime tempToday                          = DateTime.ParseExact(GameSettings.todayData, "dd-MM-yyyy", null);
-            DateTime tempInitial                        = DateTime.ParseExact(GameSettings.initialData, "dd-MM-yyyy", null);
-            TimeSpan tempDiff                           = tempToday - tempInitial;
+            DateTime today                          = DateTime.ParseExact(GameSettings.todayData, "dd-MM-yyyy", null);
+            DateTime initialDay                        = DateTime.ParseExact(GameSettings.initialData, "dd-MM-yyyy", null);
+            TimeSpan daysPlayed                           = today - initialDay;
             
-            int ssad                                    = maxSessionToShowAd - tempDiff.Days;
-            ssad                                        = (ssad < minSessionToShowAd) ? minSessionToShowAd : ssad;
+            int sessionsToShowAd                                    = maxSessionToShowAd - daysPlayed.Days;
+            sessionsToShowAd                                        = (sessionsToShowAd < minSessionToShowAd) ? minSessionToShowAd : sessionsToShowAd;
             
             float random                                = UnityEngine.Random.Range(0f, 1f);
             
@@ -395,7 +395,7 @@ public class GameOverScreen : MonoBehaviour
                                         SceneManager.LoadScene(gotoScene);
                                 });
             }
-            else if( GameSettings.sessionCount >= ssad && !GameSettings.haveBuyedSomething && !GameSettings.haveWatchedSomething && heyZ.InterstatialVideoIsAvailable() )
+            else if( GameSettings.sessionCount >= sessionsToShowAd && !GameSettings.haveBuyedSomething && !GameSettings.haveWatchedSomething && heyZ.InterstatialVideoIsAvailable() )
             {
                 heyZ.CallInterstitialVideo();
 

@@ -61,45 +61,45 @@ public class PowerUpsController : MonoBehaviour {
 		button.transform.FindChild("RemainingPU").GetComponent<Text>().text = GameSettings.buyedPowerUps[pwID].ToString();
 		button.transform.FindChild ("Time").GetComponent<TimeWatchAnimationView> ().StartTime (effectTime, GameSettings.buyedPowerUps[pwID]);
 		int buttonID = int.Parse(button.name.Substring(11))-1;
-		int powerUp = SharedSlot(GameSettings.selectedPowerUps[buttonID]);
-		_PUCalls [powerUp]++;
+		int slot = SharedSlot(GameSettings.selectedPowerUps[buttonID]);
+		_PUCalls [slot]++;
 		MusicController.instance.PlaySound ("PowerUpUse", false);
 		switch (info["iconName"].ToString ()) {
 		case "perfect":
 		case "focus":
-			StartCoroutine (PUChangeAimVariance(info, targetObject, effectTime, powerUp));
+			StartCoroutine (PUChangeAimVariance(info, targetObject, effectTime, slot));
 			break;
 		case "route_correction":
-			StartCoroutine (PURouteCorrection(info, targetObject, effectTime, powerUp));
+			StartCoroutine (PURouteCorrection(info, targetObject, effectTime, slot));
 			break;
 		case "bigger_rim":
-			StartCoroutine (PUScaleRim(info,targetObject,effectTime, powerUp));
+			StartCoroutine (PUScaleRim(info,targetObject,effectTime, slot));
 			model.selfBallController.isUsingPowerup = true;
 			break;
 		case "curryup":
-			StartCoroutine (PUThrowExtraBalls(info,targetObject,effectTime, powerUp));
+			StartCoroutine (PUThrowExtraBalls(info,targetObject,effectTime, slot));
 			model.selfBallController.isUsingPowerup = true;
 			break;
 		case "multiples_balls":
-			StartCoroutine (PUThrowMultipleBalls(info,targetObject,effectTime, powerUp));
+			StartCoroutine (PUThrowMultipleBalls(info,targetObject,effectTime, slot));
 			model.selfBallController.isUsingPowerup = true;
 			break;
 		case "3points":
-			StartCoroutine (PUChangePointValue(info,targetObject,effectTime, powerUp));
+			StartCoroutine (PUChangePointValue(info,targetObject,effectTime, slot));
 			model.selfBallController.isUsingPowerup = true;
 			break;
 		case "x2":
 		case "x3":
-			StartCoroutine (PUChangeMultiplierValue(info,targetObject,effectTime, powerUp));
+			StartCoroutine (PUChangeMultiplierValue(info,targetObject,effectTime, slot));
 			break;
 		case "stamina_x1":
 		case "stamina_x2":
 		case "stamina_x3":
-			StartCoroutine (PUChangeStaminaValue(info,targetObject,effectTime, powerUp));
+			StartCoroutine (PUChangeStaminaValue(info,targetObject,effectTime, slot));
 			break;
 		case "slow_motion":
 		case "freeze":
-			StartCoroutine (PUChangeSpeedAnimation(info,targetObject,effectTime, powerUp));
+			StartCoroutine (PUChangeSpeedAnimation(info,targetObject,effectTime, slot));
 			break;
 		}
 		Debug.Log ("chamando efeito " + info["iconName"].ToString ());
@@ -125,108 +125,108 @@ public class PowerUpsController : MonoBehaviour {
 	 * 		FUNÇÕES ESPECIFICAS 
 	 * 
 	******************************************************/
-	IEnumerator PUChangeStaminaValue(JsonData info, object targetPlayer, float effectTime, int buttonID){
+	IEnumerator PUChangeStaminaValue(JsonData info, object targetPlayer, float effectTime, int slot){
 		BallController ball = (BallController) targetPlayer;
 		ball.stamina += float.Parse(info["value"].ToString());
 		GameHUDController.instance.UpdateStaminaBar();
 		MusicController.instance.PlaySound ("PowerUp_stamina", false);
-		_PUCalls [buttonID]--;
+		_PUCalls [slot]--;
 		yield return null;
 	}
-	IEnumerator PUChangeAimVariance(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+	IEnumerator PUChangeAimVariance(JsonData info, object targetPlayer, float effectTime, int slot) {
 		BallController ball = (BallController) targetPlayer;
 
 		// Se não houver nenhum PU original antes, salva o original
-		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
-			_originalPUValues[buttonID] = ball.model.forceXMultiplier;
+		if (_originalPUValues[slot].GetType().Equals(typeof(int)) && (int)_originalPUValues[slot] == -999) {
+			_originalPUValues[slot] = ball.model.forceXMultiplier;
 		}
-		float originalValue = (float)_originalPUValues [buttonID];
+		float originalValue = (float)_originalPUValues [slot];
 
 		ball.model.forceXMultiplier = float.Parse(info["value"].ToString());
 		yield return new WaitForSeconds (effectTime);
-		_PUCalls [buttonID]--;
-		if (_PUCalls [buttonID] == 0) {
+		_PUCalls [slot]--;
+		if (_PUCalls [slot] == 0) {
 			ball.model.forceXMultiplier = originalValue;
-			_originalPUValues [buttonID] = -999;
+			_originalPUValues [slot] = -999;
 		}
 	}
-	IEnumerator PURouteCorrection(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+	IEnumerator PURouteCorrection(JsonData info, object targetPlayer, float effectTime, int slot) {
 		BallController ball = (BallController) targetPlayer;
 		ball.Throw (new object[]{new Vector2(0,0), new Vector2(0,1)});
-		_PUCalls [buttonID]--;
+		_PUCalls [slot]--;
 		yield return null;
 	}
-	IEnumerator PUScaleRim(JsonData info, object target, float effectTime, int buttonID) {
+	IEnumerator PUScaleRim(JsonData info, object target, float effectTime, int slot) {
 		GameObject cesta = (GameObject)target;
 
 		//Mando ele aumentar a cesta
 		float escala = float.Parse (info ["value"].ToString ());
 
 		// Se não houver nenhum PU original antes, salva o original
-		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
-			_originalPUValues [buttonID] = cesta.transform.localScale;
+		if (_originalPUValues[slot].GetType().Equals(typeof(int)) && (int)_originalPUValues[slot] == -999) {
+			_originalPUValues [slot] = cesta.transform.localScale;
 		}
-		Vector3 escalaOriginal = (Vector3) _originalPUValues [buttonID];
+		Vector3 escalaOriginal = (Vector3) _originalPUValues [slot];
 
 		iTween.ScaleTo(cesta, iTween.Hash("time",0.5f,"scale", new Vector3(escala,escala,escala),"isLocal",true));
 		MusicController.instance.PlaySound ("PowerUp_" + info["iconName"].ToString(), false);
 
 		yield return new WaitForSeconds (effectTime);
-		_PUCalls [buttonID]--;
-		if (_PUCalls [buttonID] == 0) {
+		_PUCalls [slot]--;
+		if (_PUCalls [slot] == 0) {
 			iTween.ScaleTo(cesta, iTween.Hash("time",0.5f,"scale", escalaOriginal,"isLocal",true));
 			MusicController.instance.PlaySound ("PowerUp_" + info["iconName"].ToString()+"2", false);
-			_originalPUValues [buttonID] = -999;
+			_originalPUValues [slot] = -999;
 		}
 	}
-	IEnumerator PUChangePointValue(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+	IEnumerator PUChangePointValue(JsonData info, object targetPlayer, float effectTime, int slot) {
 		BallController ball = (BallController) targetPlayer;
 
 		// Se não houver nenhum PU original antes, salva o original
-		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
-			_originalPUValues [buttonID] = ball.model.pointValue;
+		if (_originalPUValues[slot].GetType().Equals(typeof(int)) && (int)_originalPUValues[slot] == -999) {
+			_originalPUValues [slot] = ball.model.pointValue;
 		}
-		int initialValue = (int)_originalPUValues [buttonID];
+		int initialValue = (int)_originalPUValues [slot];
 
-		ball.model.pointValue = int.Parse(info["value"].ToString()) * _PUCalls [buttonID];
+		ball.model.pointValue = int.Parse(info["value"].ToString()) * _PUCalls [slot];
 		while (ball.restarting == false) {
 			yield return null;
 		}
 		ball.model.pointValue = initialValue;
-		_PUCalls [buttonID]--;
-		_originalPUValues [buttonID] = -999;
+		_PUCalls [slot]--;
+		_originalPUValues [slot] = -999;
 	}
-	IEnumerator PUChangeMultiplierValue(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+	IEnumerator PUChangeMultiplierValue(JsonData info, object targetPlayer, float effectTime, int slot) {
 		BallController ball = (BallController) targetPlayer;
 		ball.StartComboFX (int.Parse (info ["value"].ToString ()));
-		_PUCalls [buttonID]--;
+		_PUCalls [slot]--;
 		yield return null;
 	}
-	IEnumerator PUChangeSpeedAnimation(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+	IEnumerator PUChangeSpeedAnimation(JsonData info, object targetPlayer, float effectTime, int slot) {
 		BallController ball = (BallController) targetPlayer;
 
 		// Se não houver nenhum PU original antes, salva o original
-		if (_originalPUValues[buttonID].GetType().Equals(typeof(int)) && (int)_originalPUValues[buttonID] == -999) {
-			_originalPUValues [buttonID] = new Vector2(ball.model.charAnimSpeed, ball.model.gravity);
+		if (_originalPUValues[slot].GetType().Equals(typeof(int)) && (int)_originalPUValues[slot] == -999) {
+			_originalPUValues [slot] = new Vector2(ball.model.charAnimSpeed, ball.model.gravity);
 		}
-		float initialSpeed = ((Vector2)_originalPUValues [buttonID])[0];
-		float initialBallSpeed = ((Vector2)_originalPUValues [buttonID])[1];
+		float initialSpeed = ((Vector2)_originalPUValues [slot])[0];
+		float initialBallSpeed = ((Vector2)_originalPUValues [slot])[1];
 
-		float ans = float.Parse (info ["value"].ToString ());
-		ball.model.charAnimSpeed = ans;
-		ball.SetGravity(-ans);
+		float speed = float.Parse (info ["value"].ToString ());
+		ball.model.charAnimSpeed = speed;
+		ball.SetGravity(-speed);
 
 		MusicController.instance.PlaySound ("PowerUp_" + info["iconName"].ToString(), false);
 
 		yield return new WaitForSeconds (effectTime);
-		_PUCalls [buttonID]--;
-		if (_PUCalls [buttonID] == 0) {
+		_PUCalls [slot]--;
+		if (_PUCalls [slot] == 0) {
 			ball.model.charAnimSpeed = initialSpeed;
 			ball.SetGravity(initialBallSpeed);
-			_originalPUValues [buttonID] = -999;
+			_originalPUValues [slot] = -999;
 		}
 	}
-	IEnumerator PUThrowMultipleBalls(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+	IEnumerator PUThrowMultipleBalls(JsonData info, object targetPlayer, float effectTime, int slot) {
 		BallController ball = (BallController) targetPlayer;
 		int qtde = int.Parse(info["value"].ToString());
 		GameObject[] balls = new GameObject[qtde];
@@ -242,10 +242,10 @@ public class PowerUpsController : MonoBehaviour {
 			delayTime += 0.1f;
 			ball.model.extraBasketBalls.Add(balls[i].GetComponent<ProjectileBasketBall> ());
 		}
-		_PUCalls [buttonID]--;
+		_PUCalls [slot]--;
 		yield return null;
 	}
-	IEnumerator PUThrowExtraBalls(JsonData info, object targetPlayer, float effectTime, int buttonID) {
+	IEnumerator PUThrowExtraBalls(JsonData info, object targetPlayer, float effectTime, int slot) {
 		BallController ball = (BallController) targetPlayer;
 		int qtde = int.Parse(info["value"].ToString());
 		GameObject[] balls = new GameObject[qtde];
@@ -260,7 +260,7 @@ public class PowerUpsController : MonoBehaviour {
 			delayTime += 0.1f;
 			ball.model.extraBasketBalls.Add(balls[i].GetComponent<ProjectileBasketBall> ());
 		}
-		_PUCalls [buttonID]--;
+		_PUCalls [slot]--;
 		yield return null;
 	}
 }
