@@ -137,11 +137,11 @@ public class BallController : MonoBehaviour {
 		
 		_throwing = true;
 
-		Vector2 firstPoistion = (Vector2)tracePositions[0];
+		Vector2 firstPosition = (Vector2)tracePositions[0];
 		Vector2 lastPosition = (Vector2)tracePositions[1];
 		
         //Finaliza o calculo da direção em X e aplica o modificador da constante de força de arremesso
-        float movementOnScreen = lastPosition.x - firstPoistion.x;
+        float movementOnScreen = lastPosition.x - firstPosition.x;
         
         if(model.isIABall == false){
         	movementOnScreen *= (model.forceXMultiplier - GameSettings.initialBallBenefit);

@@ -34,16 +34,13 @@ public class BallStoreModuleView : MonoBehaviour
 		ball.sprite = Sprite.Create(b, new Rect(0, 0, b.width, b.height), new Vector2(0.5f, 1f));
 
 		float valueV = 100 + Mathf.InverseLerp(velRange.x, velRange.y, vel) * 200;
-		Vector2 barScaleAmountV = new Vector2(valueV, 25);
-		barVelocity.rectTransform.sizeDelta = barScaleAmountV;
+		barVelocity.rectTransform.sizeDelta = new Vector2(valueV, 25);
 
 		float valueP = 100 + Mathf.InverseLerp(preRange.x, preRange.y, pre) * 200;
-		Vector2 barScaleAmountP = new Vector2(valueP, 25);
-		barPrecision.rectTransform.sizeDelta = barScaleAmountP;
+		barPrecision.rectTransform.sizeDelta = new Vector2(valueP, 25);
 
 		float valueS = sta * 50;
-		Vector2 barScaleAmountS = new Vector2(valueS, 25);
-		barStamina.rectTransform.sizeDelta = barScaleAmountS;
+		barStamina.rectTransform.sizeDelta = new Vector2(valueS, 25);
 
 		CheckIfIsEquipped();
 		CheckIfNeedBuy();

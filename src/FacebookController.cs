@@ -114,15 +114,15 @@ public class FacebookController: MonoBehaviour{
 	}
 
 	private bool checkPackageAppIsPresent(string package) {
-		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaObject pm = currentActivity.Call<AndroidJavaObject>("getPackageManager");
-		AndroidJavaObject launchIntent = pm.Call<AndroidJavaObject>("getInstalledPackages", new object[]{0});
-		int size = launchIntent.Call<int>("size");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+		AndroidJavaObject installedPackages = packageManager.Call<AndroidJavaObject>("getInstalledPackages", new object[]{0});
+		int size = installedPackages.Call<int>("size");
 
 		for (int i = 0; i < size; i++) {
-			AndroidJavaObject jo = launchIntent.Call<AndroidJavaObject>("get", new object[]{i});
-			string packageName = jo.Get<string>("packageName");
+			AndroidJavaObject packageInfo = installedPackages.Call<AndroidJavaObject>("get", new object[]{i});
+			string packageName = packageInfo.Get<string>("packageName");
 			if (packageName.CompareTo(package) == 0) {
 				return true;
 			}
@@ -173,10 +173,10 @@ public class FacebookController: MonoBehaviour{
 		callback (ranking, false);
 	}
 
-	internal void FBSaveLeaderboard (int p){
+	internal void FBSaveLeaderboard (int points){
 
 		Dictionary<string, string> postParams = new Dictionary<string, string>(); 
-		postParams.Add("score", p + "");
+		postParams.Add("score", points + "");
 		
 		FB.API("/me/scores/", HttpMethod.POST, result => {
 			Debug.Log(result.ToString());

@@ -241,9 +241,9 @@ public class GameHUDController : MonoBehaviour {
 		combo.SetActive (false);
 	}
 
-	IEnumerator AnimateCombo(GameObject comb){
+	IEnumerator AnimateCombo(GameObject combo){
 
-		comb.GetComponent<Animation>().Play();
+		combo.GetComponent<Animation>().Play();
 		yield return new WaitForSeconds (comboAnimationTime);
 		StopComboAnimation ();
 	}

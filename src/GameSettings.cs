@@ -169,10 +169,10 @@ public class GameSettings {
     /// The final name and HQs are replaced on every call. Sizes and progress are set only on the
     /// first call, and later sizes are ignored.
     /// </summary>
-    public static void LoadAndSetLevels(int maxQuest, int maxLevels, int maxChallenges, string cf, string[] fhqs)
+    public static void LoadAndSetLevels(int maxQuest, int maxLevels, int maxChallenges, string finalScene, string[] finalHQs)
     {
-        currentFinal = cf;
-        currentFinalHQs = fhqs;
+        currentFinal = finalScene;
+        currentFinalHQs = finalHQs;
         if (activateChallenges == null)
         {
             currentQuest = 0;
@@ -197,7 +197,7 @@ public class GameSettings {
     /// <summary>
     /// Returns true only when the last challenge of the last level of the current quest is cleared.
     /// </summary>
-    public static bool SaveLevelData(bool loose = false)
+    public static bool SaveLevelData(bool lost = false)
     {
         bool nextLevel = false;
         bool finalQuest = false;
@@ -206,7 +206,7 @@ public class GameSettings {
         // in training.
         currency += sessionCurrency;
 
-        if ((isTreinament && !gotoFirstLevelImmediatly) || loose)
+        if ((isTreinament && !gotoFirstLevelImmediatly) || lost)
             return false;
 
         highscore += points;

@@ -15,7 +15,7 @@ public class GooglePlayServiceController : MonoBehaviour
 
     private const string achievementIncremental = "ACHIEVEMENT_BALLS_ID_PLACEHOLDER";
 
-    private Action<List<RankingDataModel>, bool> leadeboardCallback;
+    private Action<List<RankingDataModel>, bool> leaderboardCallback;
     // Start is called before the first frame update
     void Start()
     {
@@ -47,11 +47,11 @@ public class GooglePlayServiceController : MonoBehaviour
                     callback(success);
 
                 var eventName = "initialPlayerAuthentication";
-                var evntData = new Dictionary<string, object>()
+                var eventData = new Dictionary<string, object>()
 			{
 				{ "isAuthenticated", success }
 			};
-                Analytics.CustomEvent(eventName, evntData);
+                Analytics.CustomEvent(eventName, eventData);
             });
 
         }
@@ -73,11 +73,11 @@ public class GooglePlayServiceController : MonoBehaviour
     {
         Debug.Log("Showing GPS leaderboard...");
         var eventName = "showLeaderboards";
-        var evntData = new Dictionary<string, object>()
+        var eventData = new Dictionary<string, object>()
 	{
 		{ "whereSceneWasLoaded", SceneManager.GetActiveScene().name }
 	};
-        Analytics.CustomEvent(eventName, evntData);
+        Analytics.CustomEvent(eventName, eventData);
         if (!Social.localUser.authenticated)
         {
             GPSSignIn((success) =>
@@ -101,9 +101,9 @@ public class GooglePlayServiceController : MonoBehaviour
         Social.ShowAchievementsUI();
     }
 
-    public void GPSRecordScore(long s, Action callback)
+    public void GPSRecordScore(long score, Action callback)
     {
-        Social.ReportScore(s, leaderboards, (bool success) =>
+        Social.ReportScore(score, leaderboards, (bool success) =>
         {
             if (success)
             {
@@ -157,7 +157,7 @@ public class GooglePlayServiceController : MonoBehaviour
 
     public void GPSLoadLeaderboard(int leaderboardType, Action<List<RankingDataModel>, bool> cb)
     {
-        leadeboardCallback = cb;
+        leaderboardCallback = cb;
         LeaderboardTimeSpan period = LeaderboardTimeSpan.AllTime;
         switch (leaderboardType)
         {
@@ -180,18 +180,18 @@ public class GooglePlayServiceController : MonoBehaviour
             100,
             LeaderboardCollection.Public,
             period,
-            ThreatRankingDataAndroid);
+            TreatRankingDataAndroid);
         Debug.Log("autenticated and ok");
     }
 
 
-    internal void ThreatRankingDataAndroid(LeaderboardScoreData data)
+    internal void TreatRankingDataAndroid(LeaderboardScoreData data)
     {
         List<RankingDataModel> rank = new List<RankingDataModel>();
         string[] usersID = new string[data.Scores.Length];
         if (!data.Valid)
         {
-            leadeboardCallback(null, true);
+            leaderboardCallback(null, true);
             return;
         }
         for (int i = 0; i < data.Scores.Length; i++)
@@ -219,7 +219,7 @@ public class GooglePlayServiceController : MonoBehaviour
 
 
 
-    internal void ThreatRankingDataIOS(ILeaderboard data)
+    internal void TreatRankingDataIOS(ILeaderboard data)
     {
         List<RankingDataModel> rank = new List<RankingDataModel>();
         string[] usersID = new string[data.scores.Length];
@@ -263,6 +263,6 @@ public class GooglePlayServiceController : MonoBehaviour
             return count == 0 || Time.unscaledTime >= giveUpAt;
         });
 
-        leadeboardCallback(data, false);
+        leaderboardCallback(data, false);
     }
 }

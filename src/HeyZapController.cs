@@ -69,11 +69,11 @@ public class HeyZapController : MonoBehaviour
         return HZIncentivizedAd.IsAvailable();
     }
 
-    public void CallInterstitialRewardedVideo(Action c)
+    public void CallInterstitialRewardedVideo(Action callback)
     {
         if (HZIncentivizedAd.IsAvailable())
         {
-            _callbackIncentivized = c;
+            _callbackIncentivized = callback;
             HZIncentivizedAd.Show();
             GameSettings.haveWatchedSomething = true;
             GameSettings.lastDateWatchVideo = DateTime.Now.ToString("dd-MM-yyyy");

@@ -43,41 +43,41 @@ public class InitialSettingsHUDView : MonoBehaviour {
     }
 
     public void AddPowerupAt(PowerUpSelectionModuleView info) {
-        int count = 0;
+        int slot = 0;
         for (int i = 0; i < _infos.Length; i++) {
             if (_infos[i] == null) {
-                count = i;
+                slot = i;
                 break;
             }
         }
 
-        powerUpsSelected[count].sprite = info.powerup.sprite;
-        _infos[count] = info;
+        powerUpsSelected[slot].sprite = info.powerup.sprite;
+        _infos[slot] = info;
 
-        iTween.ScaleFrom(powerUpsSelected[count].gameObject, iTween.Hash("time", 0.4f, "x", 1.3f, "y", 1.3f));
+        iTween.ScaleFrom(powerUpsSelected[slot].gameObject, iTween.Hash("time", 0.4f, "x", 1.3f, "y", 1.3f));
     }
 
-    public void RemovePowerupAt(int count) {
-        if (_infos[count] != null) {
-            GameSettings.selectedPowerUps.Remove(_infos[count].powerupID);
+    public void RemovePowerupAt(int slot) {
+        if (_infos[slot] != null) {
+            GameSettings.selectedPowerUps.Remove(_infos[slot].powerupID);
             MusicController.instance.PlaySound("Ok");
-            _infos[count].AddQuantity(1);
+            _infos[slot].AddQuantity(1);
 
-            _infos[count] = null;
-            powerUpsSelected[count].sprite = powerUpEmpty;
+            _infos[slot] = null;
+            powerUpsSelected[slot].sprite = powerUpEmpty;
 
-            iTween.ScaleFrom(powerUpsSelected[count].gameObject, iTween.Hash("time", 0.4f, "x", 1.3f, "y", 1.3f));
+            iTween.ScaleFrom(powerUpsSelected[slot].gameObject, iTween.Hash("time", 0.4f, "x", 1.3f, "y", 1.3f));
         }
     }
 
-    private IEnumerator FadeStatistic(GameObject sta, float time, float delay, float alpha) {
+    private IEnumerator FadeStatistic(GameObject statistic, float time, float delay, float alpha) {
         yield return new WaitForSeconds(delay);
-        Transform[] allchildren = sta.transform.GetComponentsInChildren<Transform>();
+        Transform[] allchildren = statistic.transform.GetComponentsInChildren<Transform>();
 
         foreach (Transform t in allchildren) {
             if (t.GetComponent<Image>() != null) {
-                Image i = t.GetComponent<Image>();
-                i.CrossFadeAlpha(alpha, time, false);
+                Image image = t.GetComponent<Image>();
+                image.CrossFadeAlpha(alpha, time, false);
             } else if (t.GetComponent<Text>() != null) {
                 Text txt = t.GetComponent<Text>();
                 txt.CrossFadeAlpha(alpha, time, false);

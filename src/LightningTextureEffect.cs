@@ -55,8 +55,7 @@ public class LightningTextureEffect : MonoBehaviour {
                     break;
             }
 
-            Vector2 temp = new Vector2(_offX, _offY);
-            material.mainTextureOffset = temp;
+            material.mainTextureOffset = new Vector2(_offX, _offY);
         }
 	}
 }

@@ -33,15 +33,15 @@ public class LocalizationController : MonoBehaviour {
 
 	}
 
-	public IEnumerator LoadFromAssetBundle(System.Action act = null){
+	public IEnumerator LoadFromAssetBundle(System.Action callback = null){
         
-        yield return StartCoroutine(InstantiateGameObjectAsync("language-bundle", _jsonName));
+        yield return StartCoroutine(LoadLocalizationAsync("language-bundle", _jsonName));
 
-        if(act != null)
-            act();
+        if(callback != null)
+            callback();
 	}    
 
-    protected IEnumerator InstantiateGameObjectAsync(string assetBundleName, string assetName)
+    protected IEnumerator LoadLocalizationAsync(string assetBundleName, string assetName)
     {
         AssetBundleLoadAssetOperation request = AssetBundleManager.LoadAssetAsync(assetBundleName, assetName, typeof(TextAsset));
         if (request == null)

@@ -63,11 +63,11 @@ public class MegaBallShopController : MonoBehaviour
                 continue;
             yield return StartCoroutine(ballrequest);
 
-            BallStoreModuleView go = Instantiate(ballStorePrefab).GetComponent<BallStoreModuleView>();
+            BallStoreModuleView module = Instantiate(ballStorePrefab).GetComponent<BallStoreModuleView>();
 
             // The first argument is i, the index into the loaded metadata array. Skipped inactive
             // entries still use up indices.
-            go.SetModule(
+            module.SetModule(
                 i,
                 int.Parse(_balls[i]["position"].ToString()),
                 _balls[i]["iconName"].ToString(), 
@@ -89,7 +89,7 @@ public class MegaBallShopController : MonoBehaviour
                 
             );
 
-            modules.Add(go);
+            modules.Add(module);
         }
 
         // Modules are created in metadata order but shown in "position" order. Sorting has to come

@@ -17,12 +17,12 @@ public class ModalAnimationIntroView : MonoBehaviour {
         FadeStatistic(pannel, 0.3f, 0f, 1f);
     }
 
-    void FadeStatistic(GameObject sta, float time, float delay, float alpha) {
-        Transform[] allchildren = sta.transform.GetComponentsInChildren<Transform>();
+    void FadeStatistic(GameObject statistic, float time, float delay, float alpha) {
+        Transform[] allchildren = statistic.transform.GetComponentsInChildren<Transform>();
         foreach (Transform t in allchildren) {
             if (t.GetComponent<Image>() != null) {
-                Image i = t.GetComponent<Image>();
-                i.CrossFadeAlpha(alpha, time, true);
+                Image image = t.GetComponent<Image>();
+                image.CrossFadeAlpha(alpha, time, true);
             } else if (t.GetComponent<Text>() != null) {
                 Text txt = t.GetComponent<Text>();
                 txt.CrossFadeAlpha(alpha, time, true);

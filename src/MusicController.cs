@@ -36,11 +36,11 @@ public class MusicController : MonoBehaviour{
 			// stay.
 			if(PlayerPrefs.HasKey("metaDataLBVA_AudioConfig"))
 			{
-				float musicVolume = PlayerPrefs.GetFloat("metaDataLBVA_MusicConfig", musicsSource.volume);
-				float audioVolume = PlayerPrefs.GetFloat("metaDataLBVA_AudioConfig");
+				float savedMusicVolume = PlayerPrefs.GetFloat("metaDataLBVA_MusicConfig", musicsSource.volume);
+				float savedAudioVolume = PlayerPrefs.GetFloat("metaDataLBVA_AudioConfig");
 
-				OnChangeMusicVolume(musicVolume);
-				OnChangeAudioVolume(audioVolume);
+				OnChangeMusicVolume(savedMusicVolume);
+				OnChangeAudioVolume(savedAudioVolume);
 			}
 		} else {
 			if (this != _instance) {

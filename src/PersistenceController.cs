@@ -43,9 +43,9 @@ public class PersistenceController : MonoBehaviour {
     void Update() {
         if (Input.GetKeyUp(KeyCode.Escape) && Application.platform == RuntimePlatform.Android) {
             AlertScreen.Alert(this, LocalizationController.instance.Localize("startmenu_button_exit_alert_title"), LocalizationController.instance.Localize("startmenu_button_exit_alert_text"), AlertScreen.ALERT_YN, null, delegate {
-                AndroidJavaClass parameter = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject jo = parameter.GetStatic<AndroidJavaObject>("currentActivity");
-                jo.Call<bool>("moveTaskToBack", true); // go to home
+                AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+                currentActivity.Call<bool>("moveTaskToBack", true); // go to home
             }, null);
             
         }
@@ -228,11 +228,11 @@ public class PersistenceController : MonoBehaviour {
         SaveGameSettings(true);
     }
 
-    public LitJson.JsonData[] LoadMetaData(string meta) {
+    public JsonData[] LoadMetaData(string meta) {
         string encodedMetaData = PlayerPrefs.GetString(meta);
         byte[] tempByte = System.Convert.FromBase64String(encodedMetaData);
         string decodedMetaData = System.Text.Encoding.UTF8.GetString(tempByte);
-        return JsonMapper.ToObject<LitJson.JsonData[]>(decodedMetaData);
+        return JsonMapper.ToObject<JsonData[]>(decodedMetaData);
     }
 
     private void ShowLoadingScreen() {

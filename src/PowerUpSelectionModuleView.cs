@@ -12,12 +12,12 @@ public class PowerUpSelectionModuleView : MonoBehaviour {
 
     private int _quantity;
 
-    public void SetModule(int id, Texture2D b, string t, int q, Action<PowerUpSelectionModuleView, bool> action) {
+    public void SetModule(int id, Texture2D icon, string titleText, int count, Action<PowerUpSelectionModuleView, bool> action) {
         powerupID = id;
-        title.text = t;
-        quantity.text = "x" + q;
-        _quantity = q;
-        powerup.sprite = Sprite.Create(b, new Rect(0f, 0f, b.width, b.height), new Vector2(0.5f, 1f));
+        title.text = titleText;
+        quantity.text = "x" + count;
+        _quantity = count;
+        powerup.sprite = Sprite.Create(icon, new Rect(0f, 0f, icon.width, icon.height), new Vector2(0.5f, 1f));
 
         toggle.onValueChanged.AddListener((value) => {
             if (_quantity <= 0) {

@@ -15,7 +15,7 @@ public class PowerUpShopController : MonoBehaviour {
 
     private float _imageHeight;
 
-    private LitJson.JsonData[] _powerups;
+    private JsonData[] _powerups;
 
     IEnumerator Start() {
         yield return StartCoroutine(LoadData());
@@ -33,13 +33,13 @@ public class PowerUpShopController : MonoBehaviour {
         for (int i = 0; i < _powerups.Length; i++) {
             if (!bool.Parse(_powerups[i]["active"].ToString())) continue;
 
-            var material = _powerups[i]["iconNameShop"].ToString();
+            var iconName = _powerups[i]["iconNameShop"].ToString();
 
 
-            var ballrequest = AssetBundles.AssetBundleManager.LoadAssetAsync("powerups-bundle", material, typeof(Texture2D));
-            if (ballrequest == null) continue;
+            var iconRequest = AssetBundles.AssetBundleManager.LoadAssetAsync("powerups-bundle", iconName, typeof(Texture2D));
+            if (iconRequest == null) continue;
 
-            yield return StartCoroutine(ballrequest);
+            yield return StartCoroutine(iconRequest);
 
 
             PowerUpStoreModuleView module = Instantiate(powerupStorePrefab).GetComponent<PowerUpStoreModuleView>();
@@ -48,7 +48,7 @@ public class PowerUpShopController : MonoBehaviour {
                 i,
                 int.Parse(_powerups[i]["position"].ToString()),
                 _powerups[i]["iconName"].ToString(),
-                ballrequest.GetAsset<Texture2D>(),
+                iconRequest.GetAsset<Texture2D>(),
                 LocalizationController.instance.Localize(_powerups[i]["localizationNameID"].ToString()),
                 LocalizationController.instance.Localize(_powerups[i]["localizationDescriptionID"].ToString()),
                 int.Parse(_powerups[i]["preco"].ToString()),

@@ -14,7 +14,7 @@ public class PromoShopController : MonoBehaviour {
 	public Texture2D[] coinsText;
 	public float _imageHeight = 10;
 	public IAPController iap;
-    private float _imageWidth;
+    private float _contentHeight;
     private JsonData[] _promos;
 	private JsonData[] _bolas;
 	private JsonData[] _powerups;
@@ -23,7 +23,7 @@ public class PromoShopController : MonoBehaviour {
         _promos = PersistenceController.instance.LoadMetaData("metaDataLBVA_Coins");
 		_bolas = PersistenceController.instance.LoadMetaData("metaDataLBVA_Balls");
 		_powerups = PersistenceController.instance.LoadMetaData("metaDataLBVA_PowerUps");
-		_imageWidth = 0;
+		_contentHeight = 0;
 		float initialTime = Time.fixedTime;
 		yield return new WaitUntil (()=>{
 			return iap.IsInitialized() || Time.fixedTime > initialTime + 8;
@@ -133,8 +133,8 @@ public class PromoShopController : MonoBehaviour {
 			module.GetComponent<RectTransform> ().anchoredPosition = lastPos;
 		}
 		module.transform.SetParent (content.transform, false);
-		_imageWidth += module.GetComponent<RectTransform>().rect.height + _imageHeight;
-		content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, _imageWidth);
+		_contentHeight += module.GetComponent<RectTransform>().rect.height + _imageHeight;
+		content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, _contentHeight);
 		content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
 	}
 

@@ -12,8 +12,8 @@ public class PushNotificationController : MonoBehaviour {
 		OneSignal.GetIdsAvailable (IdsAvailable);
 	}
 
-	void IdsAvailable(string uID, string pushToken) {
-		_USER_ID = uID;
+	void IdsAvailable(string userId, string pushToken) {
+		_USER_ID = userId;
 		pushIsActive = pushToken.Length > 0;
 		SetNotifications ();
 	}

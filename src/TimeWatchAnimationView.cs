@@ -9,19 +9,19 @@ public class TimeWatchAnimationView : MonoBehaviour
     private Vector3 _scale;
     private int		_qtde;
 
-    public void StartTime(float t, int q)
+    public void StartTime(float time, int quantity)
     {
         _myImage = GetComponent<Image>();
         _scale = _myImage.rectTransform.localScale;
-        // With t of 0 or less, the image stays hidden and timeCounting stays false.
-        if (t > 0)
+        // With time of 0 or less, the image stays hidden and timeCounting stays false.
+        if (time > 0)
         {
             _timeCounting = true;
             _parentButton = transform.parent.GetComponent<Button>();
-            _qtde = q;
-            // Fill drains from 1 to 0 over t seconds. When it completes, timeCounting clears and
+            _qtde = quantity;
+            // Fill drains from 1 to 0 over the given time. When it completes, timeCounting clears and
             // the image is hidden.
-            iTween.ValueTo(_myImage.gameObject, iTween.Hash("from", 1, "to", 0, "time", t, "onupdate", "changeWatchAnimation", "onComplete", "finishWatchAnimation", "onCompleteTarget", gameObject));
+            iTween.ValueTo(_myImage.gameObject, iTween.Hash("from", 1, "to", 0, "time", time, "onupdate", "changeWatchAnimation", "onComplete", "finishWatchAnimation", "onCompleteTarget", gameObject));
             _myImage.gameObject.SetActive(true);
         }
     }

@@ -52,7 +52,7 @@ public class TutorialBackgroundClickController : MonoBehaviour, ICanvasRaycastFi
         // "myTexture2D" now has the same pixels from "texture" and it's readable.
     }
 
-    public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
+    public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
     {
         if (!backgroundAsButton) return true;
         // Built lazily on the first filtered raycast, and built again after CleanBackground drops
@@ -65,7 +65,7 @@ public class TutorialBackgroundClickController : MonoBehaviour, ICanvasRaycastFi
         float percentWidth = (float)_myTexture2D.width / Screen.width;
         float percentHeight = (float)_myTexture2D.height / Screen.height;
 
-        Color pixelColor = _myTexture2D.GetPixel((int)(sp.x * percentWidth), (int)(sp.y * percentHeight));
+        Color pixelColor = _myTexture2D.GetPixel((int)(screenPoint.x * percentWidth), (int)(screenPoint.y * percentHeight));
         _canClick = !(pixelColor.a > 0.3f);
         return pixelColor.a > 0.3f;
     }

@@ -34,9 +34,9 @@ public class TutorialInGameView : MonoBehaviour {
     public void SetTutorialAlpha () {
         // Four challenges per level, and alpha drops by 1/8 per challenge. Level 1 challenge 2
         // gives id 6 and alpha 0.25. Ids of 8 and above clamp to 0.
-        int chllgId = GameSettings.currentLevel * 4 + GameSettings.currentChallenge;
+        int challengeIndex = GameSettings.currentLevel * 4 + GameSettings.currentChallenge;
 
-        _currentAlpha = 1 - (chllgId/8f);
+        _currentAlpha = 1 - (challengeIndex/8f);
         _currentAlpha = _currentAlpha < 0 ? 0 : _currentAlpha;
         
         // Any quest forces a faint 0.06.
@@ -45,9 +45,9 @@ public class TutorialInGameView : MonoBehaviour {
         Alpha (_currentAlpha);
     }
 
-    public void Alpha (float a, float t = 0.6f) {
-        image.CrossFadeAlpha(a,t,false);
-        mask.CrossFadeAlpha(a,t,false);
+    public void Alpha (float alpha, float time = 0.6f) {
+        image.CrossFadeAlpha(alpha,time,false);
+        mask.CrossFadeAlpha(alpha,time,false);
     }
     
     void Update () {
