@@ -196,13 +196,13 @@ public class GooglePlayServiceController : MonoBehaviour
         }
         for (int i = 0; i < data.Scores.Length; i++)
         {
-            IScore d = data.Scores[i];
-            usersID[i] = d.userID;
+            IScore score = data.Scores[i];
+            usersID[i] = score.userID;
             RankingDataModel rankingData = new RankingDataModel();
-            rankingData.rank = d.rank;
-            rankingData.id = d.userID;
-            rankingData.points = d.value;
-            rankingData.me = data.PlayerScore != null && d.userID == data.PlayerScore.userID;
+            rankingData.rank = score.rank;
+            rankingData.id = score.userID;
+            rankingData.points = score.value;
+            rankingData.me = data.PlayerScore != null && score.userID == data.PlayerScore.userID;
             rank.Add(rankingData);
         }
         Social.LoadUsers(usersID, (profiles) =>
@@ -225,13 +225,13 @@ public class GooglePlayServiceController : MonoBehaviour
         string[] usersID = new string[data.scores.Length];
         for (int i = 0; i < data.scores.Length; i++)
         {
-            IScore d = data.scores[i];
-            usersID[i] = d.userID;
+            IScore score = data.scores[i];
+            usersID[i] = score.userID;
             RankingDataModel rankingData = new RankingDataModel();
-            rankingData.rank = d.rank;
-            rankingData.id = d.userID;
-            rankingData.points = d.value;
-            rankingData.me = data.localUserScore != null && d.userID == data.localUserScore.userID;
+            rankingData.rank = score.rank;
+            rankingData.id = score.userID;
+            rankingData.points = score.value;
+            rankingData.me = data.localUserScore != null && score.userID == data.localUserScore.userID;
             rank.Add(rankingData);
         }
         Social.LoadUsers(usersID, (profiles) =>
