@@ -83,7 +83,7 @@ public class PlayerStatusScreen : MonoBehaviour {
             Debug.Log("PlayerStatusScreen: Não existe a instancia");
             return;
         }
-        _instance.playerName.text = GameSettings.playerName;
+        _instance.playerName.text = GameSettings.playerName.ToString();
         _instance.highscore.text = GameSettings.highscore.ToString();
         _instance.currency.text = GameSettings.currency.ToString();
 
